@@ -1,0 +1,20 @@
+using UnityEngine;
+
+public class AttackTutorial : MonoBehaviour
+{
+    private void OnTriggerEnter2D(Collider2D collision)
+    {
+        if (collision.CompareTag("Player"))
+        {
+            HudTutorial.Instance.EnableAttackWidget();
+        }
+    }
+
+    private void OnTriggerExit2D(Collider2D collision)
+    {
+        if (collision.CompareTag("Player"))
+        {
+            HudTutorial.Instance.DisableAttackWidget();
+        }
+    }
+}

@@ -1,0 +1,20 @@
+using UnityEngine;
+
+public class DoubleJumpTutorial : MonoBehaviour
+{
+    private void OnTriggerEnter2D(Collider2D collision)
+    {
+        if (collision.CompareTag("Player"))
+        {
+            HudTutorial.Instance.EnableDoubleJumpWidget();
+        }
+    }
+
+    private void OnTriggerExit2D(Collider2D collision)
+    {
+        if (collision.CompareTag("Player"))
+        {
+            HudTutorial.Instance.DisableDoubleJumpWidget();
+        }
+    }
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class EnemyForm : MonoBehaviour
+{
+    public SpriteRenderer spriteRenderer;
+    public Animator animator;
+}

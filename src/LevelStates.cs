@@ -1,0 +1,25 @@
+public struct LevelStates
+{
+    static LevelState _state;
+    public static LevelState State
+    {
+        get => _state;
+        set
+        {
+            if (_state != value)
+            {
+                _state = value;
+                LevelStateChangedEventArgs eva = new LevelStateChangedEventArgs
+                {
+                    levelState = value,
+                };
+                EVENT.EventLevelStateChanged(null, eva);
+            }
+        }
+    }
+}
+
+public struct Cheater
+{
+    public static bool godMode = false;
+}

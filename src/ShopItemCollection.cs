@@ -1,0 +1,7 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+[CreateAssetMenu(fileName = "ShopItemCollection")]
+public class ShopItemCollection : ScriptableObject {
+	public List< ShopItemEntity> shopItems;
+}

@@ -1,0 +1,20 @@
+using UnityEngine;
+
+public class WallJumpTutorial : MonoBehaviour
+{
+    void OnTriggerEnter2D(Collider2D collision)
+    {
+        if (collision.CompareTag("Player"))
+        {
+            NB_Singleton<HudTutorial>.Instance.EnableWallJumpWidget();
+        }
+    }
+
+    void OnTriggerExit2D(Collider2D collision)
+    {
+        if (collision.CompareTag("Player"))
+        {
+            NB_Singleton<HudTutorial>.Instance.DisableWallJumpWidget();
+        }
+    }
+}
