@@ -24,7 +24,7 @@ public class AdSuggestionWidget : MonoBehaviour
         if(!GS.Available)
             return;
 
-        if(e.characterState == CharacterState.REBORNED)
+        if(e.characterState == CharacterState.REPSAWN)
         {
             int availableKeyNumber = ObjectGenerator.Instance.GetNumberOfFreeKey();
 

@@ -52,9 +52,9 @@ public class CharacterCollision : CharacterBehaviour {
 	}
 	
 	void Update() {
-		// While paused or outside Keep, nothing is refreshed and every contact field keeps its
+		// While paused or outside ALIVE, nothing is refreshed and every contact field keeps its
 		// last value.
-		if (Time.timeScale == 0 || CharacterManager.Instance.GetCharState() != CharState.Keep) return;
+		if (Time.timeScale == 0 || CharacterManager.Instance.GetCharState() != CharacterState.ALIVE) return;
 
 		CheckDirection(InputManager.RIGHT_CLICKED, InputManager.LEFT_CLICKED);
 		// When idle, the wall probes ease 3% per frame toward 0.1 inward (the right one from 0.2
@@ -191,11 +191,11 @@ public class CharacterCollision : CharacterBehaviour {
 	}
 
 	/// <summary>
-	/// Update stops outside Keep, so gravity and the hazard hit are reset here instead of staying
+	/// Update stops outside ALIVE, so gravity and the hazard hit are reset here instead of staying
 	/// frozen.
 	/// </summary>
 	void EVENT_OnCharacterStateChanged(object sender, CharacterStateChangedEventArgs e) {
-		if (e.characterState != CharState.Keep) {
+		if (e.characterState != CharacterState.ALIVE) {
 			this.rigidbody2d.gravityScale = this._defaultGravity;
 			this.hitTrapOrEnemy = new RaycastHit2D();
 		}

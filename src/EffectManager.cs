@@ -175,7 +175,7 @@ public class EffectManager : NB_Singleton<EffectManager>
                 _count++;
                 de.effect = bullet;
 
-                Fish<EffectEntity> fish = new Fish<EffectEntity>(de);
+                Fish<EffectEntity> fish = new Fish<EffectEntity>(de, false);
                 fxPool.Add(fish);
 
                 return fish;

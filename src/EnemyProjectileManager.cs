@@ -43,7 +43,7 @@ public class EnemyProjectileManager : NB_Singleton<EnemyProjectileManager>
                 _count++;
                 de.projectile = bullet;
 
-                Fish<EProjectileEntity> fish = new Fish<EProjectileEntity>(de);
+                Fish<EProjectileEntity> fish = new Fish<EProjectileEntity>(de, false);
 
                 _epPool.Add(fish);
                 return fish;

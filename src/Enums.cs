@@ -421,3 +421,74 @@ public enum GP_GamesActivityResultCodes
     RESULT_SEND_REQUEST_FAILED = 10007,
     RESULT_INVALID_ROOM = 10008,
 }
+
+/// <summary>
+/// PAUSING is 0, so a level that has not started yet counts as paused; the first INITIALIZATION
+/// is then a change and is announced.
+/// </summary>
+public enum LevelState
+{
+    PAUSING = 0,
+    INITIALIZATION = 1,
+    PLAYING = 2,
+    ST_HALF_REPLAYING = 3,
+    ND_HALF_REPLAYING = 4,
+    COMPLETED = 5,
+}
+
+/// <summary>
+/// The value is sent to the Animator parameter "AnimState"; the order is the one in which
+/// CharacterManager picks the states.
+/// </summary>
+public enum PlayerAnimState
+{
+    IDLE = 0,
+    RUN = 1,
+    JUMP = 2,
+    DOUBLE_JUMP = 3,
+    SLIDE = 4,
+    FALL = 5,
+    DUCK = 6,
+    JUMP_ATTACK = 7,
+    IDLE_ATTACK = 8,
+    RUN_ATTACK = 9,
+    DUCK_ATTACK = 10,
+    DOUBLE_JUMP_ATTACK = 11,
+    SLIDE_ATTACK = 12,
+}
+
+public enum HomeUIState
+{
+    NONE = 0,
+    CAMPAIGN = 1,
+    CREDIT = 2,
+    LEADERBOARD = 3,
+    SETTING = 4,
+    STATISTICS = 5,
+}
+
+public enum MoveAxis
+{
+    HORIZONTAL = 0,
+    VERTICAL = 1,
+}
+
+public enum TriggerDirection
+{
+    HORIZONTAL = 0,
+    VERTICAL = 1,
+}
+
+/// <summary>
+/// Only the type of ShopItemEntity.type; no code reads a value.
+/// </summary>
+public enum ShopItemType
+{
+}
+
+/// <summary>
+/// Only the type of ProjectileEntity.type; no code reads a value.
+/// </summary>
+public enum WeaponType
+{
+}

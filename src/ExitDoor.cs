@@ -1,4 +1,3 @@
-using Tacticsoft;
 using UnityEngine;
 
 public class ExitDoor : MonoBehaviour {

@@ -6,7 +6,6 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.Advertisements;
 using UnityEngine.SceneManagement;
-using UnityEngine.UI;
 
 public class GUILevelManager : NB_Singleton<GUILevelManager>
 {

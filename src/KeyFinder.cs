@@ -157,7 +157,7 @@ public class KeyFinder : MonoBehaviour {
     }
 
     private void EVENT_OnCharacterStateChanged (object sender, CharacterStateChangedEventArgs e) {
-        if (e.characterState == CharacterState.On) {
+        if (e.characterState == CharacterState.ALIVE) {
             gameObject.SetActive (true);
         } else {
             gameObject.SetActive (false);

@@ -51,7 +51,7 @@ public class MoveableTrap : Trap
             return;
         }
 
-        if (activeCondition == ActiveCondition.CharacterInRange)
+        if (activeCondition == ActiveCondition.DistanceToPlayer)
         {
             var cDis = Vector2.Distance(transform.position, CharacterManager.Instance.transform.position);
             if (cDis < distanceToActive) active = true;

@@ -1,5 +1,4 @@
 using System.Collections;
-using Tacticsoft;
 using UnityEngine;
 
 public class NextLevelDoor : MonoBehaviour {

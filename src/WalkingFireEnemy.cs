@@ -107,7 +107,7 @@ public class WalkingFireEnemy : GroundEnemyMain
             }
             else
             {
-                while(_State == EnemyState.IDLE)
+                while(_State == EnemyState.INACTIVE)
                 {
                     if(CheckConditionToActive())
                         _State = EnemyState.ACTIVE;

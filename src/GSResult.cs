@@ -1,0 +1,5 @@
+public class GSResult
+{
+    public bool isSucessed;
+    public string message;
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+[System.Serializable]
+public class TreasureRate
+{
+    public float rate;
+    public GameObject treasure;
+}

@@ -1,0 +1,28 @@
+// Stand-in for Anti-Cheat Toolkit: ObscuredInt, a plain int holder (no obscuring) with the conversions src uses.
+namespace CodeStage.AntiCheat.ObscuredTypes
+{
+    public struct ObscuredInt
+    {
+        private int value;
+
+        private ObscuredInt(int value)
+        {
+            this.value = value;
+        }
+
+        public static implicit operator ObscuredInt(int value)
+        {
+            return new ObscuredInt(value);
+        }
+
+        public static implicit operator int(ObscuredInt obscured)
+        {
+            return obscured.value;
+        }
+
+        public override string ToString()
+        {
+            return value.ToString();
+        }
+    }
+}
