@@ -8,6 +8,7 @@ public static partial class Scenes
 
     public static void RegisterAll()
     {
+        Layers.Name();
         Engine.RegisterScene(SceneName.INTRO, Intro);
         Engine.RegisterScene(SceneName.HOME, StartScreen);
         Engine.RegisterScene(SceneName.TUTORIAL, Tutorial);
