@@ -10,6 +10,7 @@ public static class Layers
     public const int OneWay = 12;
     public const int Item = 13;
     public const int Projectile = 14;
+    public const int MovingPlatform = 15;
 
     public static void Name()
     {

@@ -177,7 +177,7 @@ public class AdsService : NB_Singleton<AdsService> {
 
 	internal void ShowCBInterstial(System.Action afterClose)
 	{
-		DoAfterInterstialClosed = afterClose;
+		DoAfterInterstialClosed = afterClose ?? delegate { };
 
 		//chartboost
 		if(DefaultSetting.activeChartboost && ChartboostSDK.Chartboost.hasInterstitial(ChartboostSDK.CBLocation.Default))

@@ -370,7 +370,7 @@ public class GUIStartScreen : NB_Singleton<GUIStartScreen>
         float f_sec = time % 60f;
         float f_milisec = (time * 100f) % 100f;
 
-        return string.Format("{0:00}:{1:00}:{2:00}", Math.Floor(f_min), f_sec, f_milisec);
+        return string.Format("{0:00}:{1:00}:{2:00}", Math.Floor(f_min), Math.Floor(f_sec), Math.Floor(f_milisec));
     }
     #endregion
 

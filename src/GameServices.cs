@@ -114,7 +114,7 @@ public class GameServices : NB_Singleton<GameServices>
 			return;
 		}
 
-		if (!SavedData.achievements.Contains(key))
+		if (!SavedData.achievements.Contains(achivementDict[key]))
 		{
             GooglePlayManager.Instance.UnlockAchievementById(achivementDict[key]);
         }

@@ -101,6 +101,7 @@ public class GameSparksController
             if (!response.HasErrors)
             {
                 ActionAuthorizedDevice(new GSResult { isSucessed = true, message = "Device Authenticated" });
+                ActionAuthorizedPlayer(new GSResult { isSucessed = true, message = "Device Authenticated" }, response.UserId);
             }
             else
             {

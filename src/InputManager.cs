@@ -65,6 +65,8 @@ public class InputManager : NB_Singleton<InputManager>
 	void Update()
 	{
 		if (Time.timeScale == 0) return;
+		for (int i = 0; i < inputs.Length; i++)
+			SetButtonValue(inputs[i].button, inputs[i].value);
 		if (_enable)
 			SetButtonsState();
 		else

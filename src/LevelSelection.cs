@@ -80,7 +80,7 @@ public class LevelSelection : MonoBehaviour {
         float seconds  = time % 60;
         float fraction = (time * 100) % 100;
 
-        return String.Format ("{0:00}:{1:00}:{2:00}", Math.Floor(minutes), seconds, fraction);
+        return String.Format ("{0:00}:{1:00}:{2:00}", Math.Floor(minutes), Math.Floor(seconds), Math.Floor(fraction));
     }
 
     public void LoadLevel_Clicked () {

@@ -37,7 +37,7 @@ namespace RC2
 
             for (int i = 0; i < randomList.Count; i++)
             {
-                if (i > count)
+                if (i >= count)
                     break;
 
                 if (!randomList[i].opened && (exceptions == null || !exceptions.Contains(randomList[i].direction)))

@@ -27,8 +27,8 @@ namespace RC2
 
         /// <summary>
         /// Yields one frame after each placement step. The end room is added only after
-        /// normalAreaNumber normal rooms are placed, and remaining doorways are sealed only after
-        /// that.
+        /// normalAreaNumber normal rooms are placed or no further normal room fits, and remaining
+        /// doorways are sealed only after that.
         /// </summary>
         internal IEnumerator GenerateAreas()
         {
@@ -36,7 +36,8 @@ namespace RC2
             yield return null;
             while (_validAreas.FindAll(m => m.areaType == AreaType.NORMAL_AREA).Count < normalAreaNumber)
             {
-                GenerateAreaRandomly(AreaType.NORMAL_AREA);
+                if (!GenerateAreaRandomly(AreaType.NORMAL_AREA))
+                    break;
                 yield return null;
 
                 // Random.Range with ints excludes the upper bound, so ira is 0..99. Only 81..99
@@ -89,7 +90,7 @@ namespace RC2
         /// <summary>
         /// Generate new area by a joint randomly
         /// </summary>
-        private void GenerateAreaRandomly(AreaType type)
+        private bool GenerateAreaRandomly(AreaType type)
         {
             List<JointPoint> freeJoint = _allJoints.FindAll(m => m.isJoined == false);
             int index = 0;
@@ -97,7 +98,7 @@ namespace RC2
             if (freeJoint.Count == 0)
             {
                 Debug.Log("There is no free joint");
-                return;
+                return false;
             }
             bool overlap = false;
 
@@ -125,7 +126,7 @@ namespace RC2
                 if (entities.Count == 0)
                 {
                     Debug.Log("Not found any area in condition");
-                    return;
+                    return false;
                 }
 
                 RandomExtension.Shuffle(new System.Random(), entities);
@@ -226,6 +227,7 @@ namespace RC2
                         {
                             Debug.Log(jt.areaController.name + " prev area is wrong in every way");
                             _allJoints.Remove(jt);
+                            jt.areaController.joints.Remove(jt.joint);
                             freeJoint.Remove(jt);
                             if (freeJoint.Count == 0)
                             {
@@ -282,6 +284,7 @@ namespace RC2
                     }
                 }
             }
+            return true;
         }
 
         /// <summary>

@@ -88,7 +88,7 @@ namespace RC2
 
         private void Update()
         {
-            if (Time.timeScale == 0 || this._listAeasBound == null) return;
+            if (Time.timeScale == 0) return;
 
             this._lastPosition = transform.position;
             this.velocity = (this._lastPosition - this._firstPostion).normalized;

@@ -15,9 +15,12 @@ namespace RC2
         /// </summary>
         private IEnumerator Sync()
         {
+            LevelStates.State = LevelState.INITIALIZATION;
             yield return StartCoroutine(AreaGenerator.Instance.GenerateAreas());
             AreasCameraManager.Instance.Initialize();
             CharacterSpawner.Instance.Initialize();
+            yield return null;
+            LevelStates.State = LevelState.PLAYING;
         }
     }
 }

@@ -1,0 +1,165 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using GameSparks.Core;
+using UnityEngine;
+using Xunit;
+
+// The online profile over the GameSparks stand-in: device login, cloud sync, records and leaderboards.
+public class OnlineTests
+{
+    const string Phone = "my-phone";
+
+    // A fresh install on this phone: no local data, nobody signed in, settings not yet from the server.
+    internal static void Fresh(string scene = null)
+    {
+        TestGame.Start();
+        GameSparksService.isAuthorized = false;
+        DefaultSetting.activeBanner = DefaultSetting.activeInterstial = DefaultSetting.activeChartboost = DefaultSetting.activeUnityAd = false;
+        AdsService.banner = null;
+        SystemInfo.deviceUniqueIdentifier = Phone;
+        if (scene != null)
+        {
+            TestGame.Do("scene " + scene);
+        }
+    }
+
+    internal static void Services()
+    {
+        Engine.Build(() =>
+        {
+            GameObject go = Make.Object("Services");
+            Make.Add<GameSparksService>(go);
+            Make.Add<AdsService>(go);
+            Make.Add<GameServices>(go);
+            Make.Add<IAPManager>(go);
+        });
+    }
+
+    // Another phone plays: it signs in by device, takes a name, passes levels and posts its record.
+    internal static void OtherPlayer(string device, string name, int levels, float seconds)
+    {
+        SystemInfo.deviceUniqueIdentifier = device;
+        GameSparksController.AuthenticateDevice();
+        TestGame.Frames(2);
+        GameSparksController.SaveCurrentPlayerDisplayName(name);
+        Pass(levels, seconds);
+        GameSparksController.SubmitRecord();
+        GameSparksController.SaveCurrentUserData();
+        TestGame.Frames(2);
+        PlayerPrefs.DeleteAll();
+        SystemInfo.deviceUniqueIdentifier = Phone;
+    }
+
+    static void Pass(int levels, float seconds)
+    {
+        for (int i = 0; i < levels; i++)
+        {
+            string id = LevelData.WORLDS[1].levels[i].levelID;
+            SavedData.AddLevelUnlocked(id);
+            SavedData.AddLevelPassed(id);
+            SavedData.SaveRecordTime(id, seconds);
+        }
+    }
+
+    static string Text(string label)
+    {
+        return GameObject.Find(label).GetComponent<UILabel>().text;
+    }
+
+    // Each row of a board: rank, name, average time, levels passed.
+    static string[] Rows(string grid)
+    {
+        return GameObject.Find(grid).GetComponentsInChildren<PlayerRecord>().Select(r =>
+            r.rankLabel.text + " " + r.nameLabel.text + " " + r.averageTimeLabel.text + " " + r.passedLevelLabel.text).ToArray();
+    }
+
+    [Fact]
+    public void StartScreenLogsInRestoresProgressAndShowsBothLeaderboards()
+    {
+        Fresh();
+        OtherPlayer("ann-phone", "Ann", 2, 50f);
+        OtherPlayer("bob-phone", "Bob", 3, 90f);
+        OtherPlayer(Phone, "Me", 2, 30f);
+        GameSparksController.Reset();
+        TestGame.Frames(2);
+        HomeManager.fromIntro = true;
+        TestGame.Do("scene " + SceneName.HOME);
+        TestGame.Seconds(1.6f);
+
+        Assert.Equal("Connected", Text("ConnectionLabel"));
+        Assert.Null(GameObject.Find("CheckingConnectionPanel"));
+        Assert.Null(GameObject.Find("DisplayNamePopupPanel"));
+        TestGame.Do("click StatisticsButton");
+        Assert.Equal("Levels Passed: 2", Text("PassedLevelsLabel"));
+        Assert.Equal("Me", Text("UsernameLabel"));
+
+        TestGame.Do("click LeaderboardButton");
+        string[] board = { "1 Bob 01:30:00 3", "2 Me 00:30:00 2", "3 Ann 00:50:00 2" };
+        Assert.Equal(board, Rows("AroundGrid"));
+        Assert.Equal(Color.yellow, GameObject.Find("AroundGrid").GetComponentsInChildren<PlayerRecord>()[1].nameLabel.color);
+        TestGame.Do("click GlobalButton");
+        Assert.Equal(board, Rows("GlobalGrid"));
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void SubmittedRecordsComeBackRankedAndSavedDataLoadsBack()
+    {
+        Fresh();
+        OtherPlayer("ann-phone", "Ann", 2, 50f);
+        OtherPlayer("bob-phone", "Bob", 3, 90f);
+        GameSparksController.AuthenticateDevice();
+        TestGame.Frames(2);
+        Pass(2, 30f);
+        SavedData.totalCoin = 345;
+        GameSparksController.SubmitRecord();
+        GameSparksController.SaveCurrentUserData();
+        TestGame.Frames(2);
+        // A worse record later (a slower average) leaves the best one on the board.
+        SavedData.SaveRecordTime(LevelData.WORLDS[1].levels[0].levelID, 200f);
+        GameSparksController.SubmitRecord();
+
+        bool loaded = false;
+        List<RecordEntity> board = null;
+        UserData cloud = null;
+        GameSparksController.LoadGlobalLeaderboard((ok, list) => { loaded = ok; board = list; });
+        GameSparksController.LoadCurrentPlayerData((result, data) => cloud = data);
+        TestGame.Frames(2);
+
+        Assert.True(loaded);
+        Assert.Equal(new[] { "Bob", "Anonymous", "Ann" }, board.Select(r => r.displayName));
+        Assert.Equal(new short[] { 1, 2, 3 }, board.Select(r => r.rank));
+        Assert.Equal(new short[] { 3, 2, 2 }, board.Select(r => r.levelsPassedNumber));
+        Assert.Equal(new[] { 90.0, 30.0, 50.0 }, board.Select(r => r.averageTime));
+        Assert.Equal(345, cloud.gold);
+        Assert.Equal(SavedData.levelsPassed, cloud.passedLevels.GetStringList("maps"));
+        Assert.Equal(30.0, cloud.records.GetNumber(LevelData.WORLDS[1].levels[1].levelID));
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void DeviceLoginOnANewInstallRestoresProgressNameSettingsAndLeaderboards()
+    {
+        Fresh();
+        OtherPlayer("ann-phone", "Ann", 2, 50f);
+        OtherPlayer(Phone, "Me", 3, 40f);
+        GameSparksController.Reset();
+        TestGame.Frames(2);
+        Assert.Empty(SavedData.levelsPassed);
+
+        Services();
+        TestGame.Frames(8);
+
+        GameSparksService service = GameSparksService.Instance;
+        Assert.True(GameSparksService.isAuthorized);
+        Assert.Equal("Me", SavedData.displayName);
+        Assert.Equal(3, SavedData.levelsPassed.Count);
+        Assert.Equal(40f, SavedData.GetTimeRecordByLevelId(LevelData.WORLDS[1].levels[2].levelID));
+        Assert.Equal("placeholder-unity-ads-android", DefaultSetting.unityAdsAndroid);
+        Assert.True(DefaultSetting.activeBanner);
+        Assert.Equal(new[] { "Me", "Ann" }, service.globalRecordList.Select(r => r.displayName));
+        Assert.Contains(service.aroundRecordList, r => r.userId == SavedData.userID && r.rank == 1);
+        Assert.Empty(Engine.Errors);
+    }
+}
