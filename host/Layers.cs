@@ -11,6 +11,8 @@ public static class Layers
     public const int Item = 13;
     public const int Projectile = 14;
     public const int MovingPlatform = 15;
+    public const int EnemyProjectile = 16;
+    public const int Final = 17;
 
     public static void Name()
     {

@@ -80,11 +80,13 @@ public static class Program
         }
     }
 
-    // The active object of that name, as a tap on the screen finds it.
+    // The active object of that name, as a tap on the screen finds it; "NAME#N" is the Nth of that name.
     static GameObject Find(string name)
     {
+        int hash = name.LastIndexOf('#'), index = 1;
+        string plain = hash > 0 && int.TryParse(name.Substring(hash + 1), out index) ? name.Substring(0, hash) : name;
         GameObject go = UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject)
-            .FirstOrDefault(g => g.name == name && g.activeInHierarchy);
+            .Where(g => g.name == plain && g.activeInHierarchy).Skip(Math.Max(index, 1) - 1).FirstOrDefault();
         if (go == null)
         {
             Console.WriteLine("no active object named " + name);

@@ -358,7 +358,7 @@ public class ShopManager : NB_Singleton<ShopManager>
 	}
 	public void X2Coin_Pressed()
 	{
-		if (SavedData.totalCoin < 30)
+		if (SavedData.totalCoin < DefaultSetting.x2CoinDropCost)
 			return;
 		AddCoinNumber(-DefaultSetting.x2CoinDropCost);
 		SavedData.x2CoinDrop = true;

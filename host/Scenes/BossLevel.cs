@@ -7,9 +7,11 @@ public static partial class Scenes
     // arena. His death opens the gates again, breaks the final wall and lights the final door (room 5), tapped to end.
     static void BossLevel()
     {
-        Physics2D.IgnoreLayerCollision(Layers.Enemy, Layers.Enemy);
-        Physics2D.IgnoreLayerCollision(0, Layers.Enemy);
-        foreach (int layer in new[] { 0, Layers.Ground, Layers.Enemy, Layers.Item, Layers.Final })
+        foreach (int layer in new[] { 0, Layers.Enemy, Layers.EnemyProjectile })
+        {
+            Physics2D.IgnoreLayerCollision(Layers.EnemyProjectile, layer);
+        }
+        foreach (int layer in new[] { 0, Layers.Ground, Layers.Enemy, Layers.EnemyProjectile, Layers.Item, Layers.Final })
         {
             Physics2D.IgnoreLayerCollision(Layers.Final, layer);
         }
@@ -31,14 +33,12 @@ public static partial class Scenes
         Coin(map, 8f, 1.5f, false);
 
         GameObject mob = FlyingMob();
-        GameObject fx = Make.Object("SummonEffect", root);
-        fx.AddComponent<Animator>();
-        fx.SetActive(false);
+        GameObject fx = SummonEffect(root, "SummonEffect");
         SideBoss<PortraitSideBoss1>(root, 14f, ("minSpeed", 4f), ("maxSpeed", 7f));
         SideBoss<PortraitSideBoss2>(root, 30f, ("minSpeed", 4f), ("maxSpeed", 8f), ("delayEachShot", 1.5f), ("numberOfProjectile", 3f),
             ("projectiles", new[] { Shot() }));
         SideBoss<PortraitSideBoss3>(root, 48f, ("mobs", new[] { mob }), ("notAllowToSpawnOnLayer", Layers.Mask(Layers.Ground)),
-            ("summonEffect", Make.Object("SummonEffect3", root)), ("summoningDelay", 2f), ("numberOfMobs", 2f));
+            ("summonEffect", SummonEffect(root, "SummonEffect3")), ("summoningDelay", 2f), ("numberOfMobs", 2f));
 
         // The main boss's portrait (tagged Boss, so the exit door waits for him) with his paths.
         GameObject portrait = Make.Object("MainBossPortrait", root, 72f, 2.5f);
@@ -130,6 +130,14 @@ public static partial class Scenes
         return script;
     }
 
+    static GameObject SummonEffect(Transform parent, string name)
+    {
+        GameObject fx = LevelProp(name, parent, 0f, 0f, 1f, 1f);
+        fx.AddComponent<Animator>();
+        fx.SetActive(false);
+        return fx;
+    }
+
     static Transform BossPoints(string name, Transform parent, params float[] xs)
     {
         Transform points = Make.Object(name, parent).transform;
@@ -168,7 +176,7 @@ public static partial class Scenes
     static GameObject Shot()
     {
         GameObject shot = Engine.NewPrefab("StraightShot");
-        shot.layer = Layers.Enemy;
+        shot.layer = Layers.EnemyProjectile;
         Make.Add<Rigidbody2D>(shot, ("gravityScale", 0f));
         Make.Add<CircleCollider2D>(shot, ("radius", 0.2f));
         Make.Add<StraightHit>(shot, ("renderObject", LevelProp("Render", shot.transform, 0f, 0f, 0.4f, 0.4f)), ("speed", 300f),

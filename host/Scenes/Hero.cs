@@ -120,6 +120,10 @@ public static partial class Scenes
             new InputAxisState { axisName = "Jump", offValue = 0.1f, button = Buttons.B, condition = Condition.GreaterThan },
         }));
 
+        // Pickups rest on the ground; only their triggers (on the default layer) meet the hero.
+        Physics2D.IgnoreLayerCollision(Layers.Item, Layers.Player);
+        Physics2D.IgnoreLayerCollision(Layers.Item, Layers.Enemy);
+        Physics2D.IgnoreLayerCollision(Layers.Item, Layers.Projectile);
         // Enemy drops: a coin and a heart that pop out of the enemy (DropingItem) and are taken on touch.
         GameObject coin = DropItem("DropCoin", 0.3f);
         Make.Add<PureCoinItem>(coin.transform.GetChild(0).gameObject, ("isDropingItem", true), ("quantity", 1),
@@ -173,7 +177,7 @@ public static partial class Scenes
         item.layer = Layers.Item;
         Make.Add<Rigidbody2D>(item);
         Make.Add<BoxCollider2D>(item, ("size", new Vector2(size, size)));
-        GameObject take = LevelProp("Take", item.transform, 0f, 0f, size, size, Layers.Item);
+        GameObject take = LevelProp("Take", item.transform, 0f, 0f, size, size);
         CircleCollider2D trigger = Make.Add<CircleCollider2D>(take, ("radius", size), ("isTrigger", true));
         Make.Add<DropingItem>(item, ("colliderTrigger", trigger));
         return item;

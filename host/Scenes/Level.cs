@@ -20,7 +20,7 @@ public static partial class Scenes
         MovingPlatform(map, 24f, 3f, 30f, 3f);
 
         Doors(root, generator, new Vector2(3f, 2f), new Vector2(38f, 2f));
-        Positions(map, Tag.KEY_POSITION, new Vector2(6f, 1.5f), new Vector2(14f, 4f), new Vector2(36f, 1.5f));
+        Positions(map, Tag.KEY_POSITION, new Vector2(6f, 1.5f), new Vector2(8.5f, 4.5f), new Vector2(36f, 1.5f));
         Positions(map, Tag.TREASURE_POSITION, new Vector2(18f, 1.5f), new Vector2(26f, 1.5f));
         Make.Set(generator, "_key", KeyPrefab());
         Make.Set(generator, "_numberOfKeys", 2);
@@ -43,8 +43,9 @@ public static partial class Scenes
         Make.Add<HealItem>(LevelTrigger("Take", heal.transform, 0.4f), ("quantity", 1));
 
         Hero(root, 3f, 1.5f);
-        Enemies(root);
-        Traps(root);
+        Transform content = Make.Object("Content", root).transform;
+        Enemies(content);
+        Traps(content);
     }
 
     static GameObject Solid(string name, Transform parent, float x, float y, float w, float h, int layer = Layers.Ground)
@@ -108,13 +109,10 @@ public static partial class Scenes
         key.tag = Tag.KEY;
         key.layer = Layers.Item;
         Make.Add<SpriteRenderer>(key, ("sprite", LevelSprite(0.4f, 0.4f)));
-        Make.Add<Rigidbody2D>(key, ("gravityScale", 0f));
+        key.AddComponent<Rigidbody2D>();
         Make.Add<BoxCollider2D>(key, ("size", new Vector2(0.4f, 0.4f)));
         LevelTrigger("Take", key.transform, 0.3f);
         key.AddComponent<Key>();
-        Physics2D.IgnoreLayerCollision(Layers.Item, Layers.Player);
-        Physics2D.IgnoreLayerCollision(Layers.Item, Layers.Enemy);
-        Physics2D.IgnoreLayerCollision(Layers.Item, Layers.Projectile);
         return key;
     }
 

@@ -88,7 +88,7 @@ public static partial class Scenes
                 if (at - Doorway / 2f > from)
                 {
                     float mid = (from + at - Doorway / 2f) / 2f, size = at - Doorway / 2f - from;
-                    Solid("Wall", t, vertical ? edge + inward : mid, vertical ? mid : edge + inward, vertical ? 1f : size, vertical ? size : 1f);
+                    RoomWall("Wall", t, vertical ? edge + inward : mid, vertical ? mid : edge + inward, vertical ? 1f : size, vertical ? size : 1f);
                 }
                 from = at + Doorway / 2f;
                 if (at < length / 2f)
@@ -96,7 +96,7 @@ public static partial class Scenes
                     GameObject joint = Make.Object("Joint_" + side, t, vertical ? edge : at, vertical ? at : edge);
                     GameObject open = Make.Object("Open", joint.transform);
                     open.SetActive(false);
-                    GameObject block = Solid("Block", joint.transform, vertical ? inward : 0f, vertical ? 0f : inward, vertical ? 1f : Doorway, vertical ? Doorway : 1f);
+                    GameObject block = RoomWall("Block", joint.transform, vertical ? inward : 0f, vertical ? 0f : inward, vertical ? 1f : Doorway, vertical ? Doorway : 1f);
                     area.joints.Add(Make.Add<AreaJointController>(joint, ("_open", open), ("_block", block), ("direction", side)));
                 }
             }
@@ -110,7 +110,7 @@ public static partial class Scenes
         return room;
     }
 
-    static GameObject Solid(string name, Transform parent, float x, float y, float w, float h)
+    static GameObject RoomWall(string name, Transform parent, float x, float y, float w, float h)
     {
         GameObject go = Make.Object(name, parent, x, y);
         go.layer = Layers.Ground;

@@ -4,7 +4,7 @@ public static partial class Scenes
 {
     // The shop as the start screen holds it: ShopManager (on an active object, so the level's GUILevelManager and the
     // rows find its Instance), the shop panel (closed) with the weapon rows, upgrades, x2 coin drop, rate, free coins,
-    // coin packs and roulette, the popup, the button that opens the shop with its hint, and IAPManager.
+    // coin packs and roulette, the popup, the button that opens the shop with its hint; and IAPManager.
     internal static void Shop(Transform ui)
     {
         GameObject managerObject = Make.Object("ShopManager", ui);
@@ -13,7 +13,14 @@ public static partial class Scenes
             ("purchasedClip", ShopClip("purchased")), ("selectingClip", ShopClip("selecting")), ("openTreasureClip", ShopClip("treasure")),
             ("itemCollection", Resources.Load<ShopItemCollection>("Collections/ShopItemCollection")),
             ("tweenObjects", new UITweenController[0]));
-        Make.Add<IAPManager>(Make.Object("IAPManager", ui));
+        if (IAPManager.Instance == null)
+        {
+            // A service that outlives its scene, made once a run (as if it sat in the first scene): the device login
+            // that starts its store comes once a run too, so a copy made on a later start screen would never hear it.
+            GameObject iap = Make.Object("IAPManager");
+            iap.AddComponent<IAPManager>();
+            iap.AddComponent<DontDestroy>();
+        }
         foreach (string sku in new[] { shop.androidSKU_1000coins, shop.androidSKU_2000coins, shop.androidSKU_4000coins })
         {
             // The store's product list, as the billing plugin's settings hold it.

@@ -20,6 +20,7 @@ namespace RC2
             AreasCameraManager.Instance.Initialize();
             CharacterSpawner.Instance.Initialize();
             yield return null;
+            EVENT.EventInitializedMaps();
             LevelStates.State = LevelState.PLAYING;
         }
     }

@@ -19,6 +19,8 @@ public class HeroTests
             SavedData.currentProjectile = weapon;
         }
         TestGame.Do("scene Level1_01_build");
+        // The enemies and traps of the layout are other jobs': the hero is tried alone.
+        Object.Destroy(GameObject.Find("Content"));
         TestGame.Seconds(1.2f);
         Assert.Equal(LevelState.PLAYING, LevelStates.State);
     }

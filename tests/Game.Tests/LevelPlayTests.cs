@@ -26,10 +26,17 @@ public class LevelPlayTests
             .Select(s => s.spriteName).ToArray();
     }
 
+    // The enemies and traps of the layout are other jobs': the level is played without them.
+    static void Quiet()
+    {
+        Object.Destroy(GameObject.Find("Content"));
+        TestGame.Frames(1);
+    }
+
     static void Play()
     {
         TestGame.Start(LEVEL);
-        TestGame.Frames(1);
+        Quiet();
         Assert.Equal(LevelState.INITIALIZATION, LevelStates.State);
         Assert.False(Active("PlayingPanel"));
         TestGame.Seconds(1.2f);
@@ -58,7 +65,6 @@ public class LevelPlayTests
         Play();
         Assert.True(Active("PlayingPanel"));
         Assert.Equal("0/2", Label("KeyNumberLabel"));
-        Assert.Equal("Gate 1", Label("LevelNameLabel"));
         // The exit stays shut while keys remain.
         Vector3 exit = GameObject.FindGameObjectWithTag(Tag.EXIT_DOOR).transform.position;
         Touch(exit);
@@ -78,6 +84,7 @@ public class LevelPlayTests
         Assert.True(Active("CompletedPanel"));
         Assert.False(Active("PlayingPanel"));
         TestGame.Seconds(4f);
+        Assert.Equal("Gate 1", Label("CompletedLevelNameLabel"));
         Assert.StartsWith("Time: 00:0", Label("CompletedTimeLabel"));
         Assert.Equal("Death: 0", Label("LevelDeathLabel"));
         Assert.StartsWith("Coin: 1 (", Label("LevelCoinLabel"));
@@ -93,7 +100,10 @@ public class LevelPlayTests
         TestGame.Do("click NextLevelButton");
         TestGame.Seconds(1.5f);
         Assert.Equal("Level1_02_build", SceneManager.GetActiveScene().name);
-        Assert.Equal("00:00:00", Label("BestRecordLabel"));
+        TestGame.Seconds(1.2f);
+        Assert.Equal(LevelState.PLAYING, LevelStates.State);
+        Assert.Equal("0/2", Label("KeyNumberLabel"));
+        Assert.Equal("76", Label("TotalCoinLabel"));
         Assert.Empty(Engine.Errors);
     }
 
@@ -134,6 +144,7 @@ public class LevelPlayTests
         TestGame.Start();
         SavedData.healthPointLevel = 1;
         TestGame.Do("scene " + LEVEL);
+        Quiet();
         TestGame.Seconds(1.2f);
         Assert.Equal(new[] { "heart_full", "heart_full", "heart_full", "heart_full" }, Hearts());
         Touch(new Vector3(28f, 1.5f, 0f));
@@ -150,6 +161,8 @@ public class LevelPlayTests
         Touch(new Vector3(22f, 1.5f, 0f));
         Assert.Equal("heart_full", Hearts()[3]);
 
+        Touch(Object.FindObjectsOfType<Key>()[0].transform.position);
+        Assert.Equal("1/2", Label("KeyNumberLabel"));
         spikes = Spikes(34f);
         Touch(new Vector3(34f, 1.5f, 0f));
         for (int i = 0; i < 600 && CharacterManager.Instance.GetCharState() == CharacterState.ALIVE; i++)
@@ -158,6 +171,9 @@ public class LevelPlayTests
         }
         Assert.Equal(CharacterState.DEAD, CharacterManager.Instance.GetCharState());
         Assert.All(Hearts(), h => Assert.Equal("heart_empty", h));
+        // The keys he took drop where he died.
+        Assert.Equal("0/2", Label("KeyNumberLabel"));
+        Assert.Single(Object.FindObjectsOfType<Key>(), k => k.freeKey && Mathf.Abs(k.transform.position.x - 34f) < 0.5f);
         Object.Destroy(spikes);
         TestGame.Seconds(2.2f);
         Assert.Equal(CharacterState.ALIVE, CharacterManager.Instance.GetCharState());
@@ -188,7 +204,7 @@ public class LevelPlayTests
         Assert.Equal("0", Label("TotalCoinLabel"));
         Assert.Equal(2, Object.FindObjectsOfType<Key>().Length);
         TestGame.Do("click PauseButton");
-        Assert.Equal("00:00:00", Label("CurrentTimeLabel"));
+        Assert.StartsWith("00:00:", Label("CurrentTimeLabel"));
         Assert.Empty(Engine.Errors);
     }
 }

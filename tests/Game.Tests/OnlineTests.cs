@@ -88,6 +88,7 @@ public class OnlineTests
         TestGame.Seconds(1.6f);
 
         Assert.Equal("Connected", Text("ConnectionLabel"));
+        Assert.True(DefaultSetting.activeBanner);
         Assert.Null(GameObject.Find("CheckingConnectionPanel"));
         Assert.Null(GameObject.Find("DisplayNamePopupPanel"));
         TestGame.Do("click StatisticsButton");
@@ -139,27 +140,66 @@ public class OnlineTests
     }
 
     [Fact]
-    public void DeviceLoginOnANewInstallRestoresProgressNameSettingsAndLeaderboards()
+    public void ANewRecordIsPostedAndTheNextStartScreenLoadsTheBoardAgain()
     {
         Fresh();
         OtherPlayer("ann-phone", "Ann", 2, 50f);
-        OtherPlayer(Phone, "Me", 3, 40f);
-        GameSparksController.Reset();
+        TestGame.Do("scene " + SceneName.HOME);
+        TestGame.Seconds(1.6f);
+        TestGame.Do("click LeaderboardButton");
+        TestGame.Do("click GlobalButton");
+        Assert.Equal(new[] { "1 Ann 00:50:00 2" }, Rows("GlobalGrid"));
+
+        // What GUILevelManager raises when a level is completed with a new record.
+        Pass(3, 20f);
+        EVENT.EventPlayerHadNewRecord(null, new PlayerHadNewRecordEventArgs { newRecord = 20f });
         TestGame.Frames(2);
-        Assert.Empty(SavedData.levelsPassed);
+        Assert.True(SavedData.submitedNewRecord);
 
-        Services();
-        TestGame.Frames(8);
+        TestGame.Do("scene " + SceneName.HOME);
+        TestGame.Seconds(1.6f);
+        Assert.False(SavedData.submitedNewRecord);
+        TestGame.Do("click LeaderboardButton");
+        TestGame.Do("click GlobalButton");
+        Assert.Equal(new[] { "1 Anonymous 00:20:00 3", "2 Ann 00:50:00 2" }, Rows("GlobalGrid"));
+        Assert.Empty(Engine.Errors);
+    }
 
-        GameSparksService service = GameSparksService.Instance;
-        Assert.True(GameSparksService.isAuthorized);
-        Assert.Equal("Me", SavedData.displayName);
-        Assert.Equal(3, SavedData.levelsPassed.Count);
-        Assert.Equal(40f, SavedData.GetTimeRecordByLevelId(LevelData.WORLDS[1].levels[2].levelID));
-        Assert.Equal("placeholder-unity-ads-android", DefaultSetting.unityAdsAndroid);
-        Assert.True(DefaultSetting.activeBanner);
-        Assert.Equal(new[] { "Me", "Ann" }, service.globalRecordList.Select(r => r.displayName));
-        Assert.Contains(service.aroundRecordList, r => r.userId == SavedData.userID && r.rank == 1);
+    [Fact]
+    public void WithTheServerOffOrLostTheStartScreenSaysSoAndPostsNothing()
+    {
+        Fresh();
+        Environment.SetEnvironmentVariable("GAMESPARKS_OFFLINE", "1");
+        try
+        {
+            TestGame.Do("scene " + SceneName.HOME);
+            TestGame.Seconds(1.6f);
+            Assert.Equal("Disconnected", Text("ConnectionLabel"));
+            TestGame.Do("click LeaderboardButton");
+            Assert.Equal("Could not load leaderboard", Text("AroundMessage"));
+            Assert.Null(GameObject.Find("DisplayNamePopupPanel"));
+            Pass(1, 20f);
+            EVENT.EventPlayerHadNewRecord(null, new PlayerHadNewRecordEventArgs { newRecord = 20f });
+            TestGame.Frames(2);
+            Assert.False(SavedData.submitedNewRecord);
+
+            // Up when the screen opens, lost before the login answers.
+            Fresh();
+            Environment.SetEnvironmentVariable("GAMESPARKS_OFFLINE", null);
+            TestGame.Do("scene " + SceneName.HOME);
+            TestGame.Frames(1);
+            Environment.SetEnvironmentVariable("GAMESPARKS_OFFLINE", "1");
+            TestGame.Seconds(1.6f);
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("GAMESPARKS_OFFLINE", null);
+        }
+        Assert.False(GameSparksService.isAuthorized);
+        Assert.StartsWith("Error Authenticating Device", Text("ConnectionLabel"));
+        Assert.Null(GameObject.Find("CheckingConnectionPanel"));
+        TestGame.Do("click LeaderboardButton");
+        Assert.Equal("Could not load leaderboard", Text("AroundMessage"));
         Assert.Empty(Engine.Errors);
     }
 }

@@ -30,6 +30,8 @@ public class ShopTests
         TestGame.Do("click ConfirmButton");
         Assert.Equal(350, SavedData.totalCoin);
         Assert.Equal("weapon_2", SavedData.currentProjectile);
+        // The hint on the shop button counts what the coins left can buy: Heavy Chakram (300).
+        Assert.Equal("1", GameObject.Find("ShopHintLabel").GetComponent<UILabel>().text);
         TestGame.Do("click BuyButton_weapon_1");
         Assert.Equal("weapon_1", SavedData.currentProjectile);
         Assert.Equal("Equip", Row("weapon_2").equipLabel.text);
@@ -147,7 +149,13 @@ public class ShopTests
         Assert.Equal(0, SavedData.totalCoin);
         Assert.Equal("", SavedData.iapConsumableProducts);
 
-        // Only a test may make billing answer paid; an unpaid answer must not leave the manager busy.
+        // Only a test may make billing answer paid. An unpaid answer must not leave the manager busy, and the store
+        // must still answer on a start screen loaded again after a level (the device login comes once a run).
+        TestGame.Do("scene Level1_01_build");
+        TestGame.Seconds(1);
+        TestGame.Do("scene StartScreen");
+        TestGame.Seconds(1);
+        TestGame.Do("click OpenShopButton");
         AndroidInAppPurchaseManager.TestPaid = true;
         TestGame.Do("click Coin2000Button");
         TestGame.Frames(5);

@@ -143,7 +143,8 @@ public class StartScreenTests
         Run(SceneName.HOME);
         TestGame.Seconds(1.6f);
         Assert.True(Shown("DisplayNamePopupPanel"));
-        TestGame.Do("type DisplayNameInput    ");
+        TestGame.Do("type DisplayNameInput Ann");
+        TestGame.Do("type DisplayNameInput");
         TestGame.Do("click SubmitDisplayNameButton");
         TestGame.Seconds(0.5f);
         Assert.True(Shown("DisplayNamePopupPanel"));

@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -22,12 +24,42 @@ public static class TestGame
         }
         Engine.Step();
         Engine.Reset();
+        RestoreStatics();
         string folder = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
         Engine.DataPath = folder;
         Scenes.RegisterAll();
         if (scene != null)
         {
             SceneManager.LoadScene(scene);
+        }
+    }
+
+    static Dictionary<FieldInfo, object> statics;
+
+    // A new program starts with the game's static fields as their initialisers set them: put them back.
+    static void RestoreStatics()
+    {
+        if (statics == null)
+        {
+            statics = new Dictionary<FieldInfo, object>();
+            foreach (Type type in typeof(SavedData).Assembly.GetTypes())
+            {
+                if (type.ContainsGenericParameters)
+                {
+                    continue;
+                }
+                foreach (FieldInfo f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (!f.IsLiteral && !f.IsInitOnly)
+                    {
+                        statics[f] = f.GetValue(null);
+                    }
+                }
+            }
+        }
+        foreach (var pair in statics)
+        {
+            pair.Key.SetValue(null, pair.Value);
         }
     }
 

@@ -52,8 +52,11 @@ public class WorldsTests
         Tap(Door("Gate 2"));
         TestGame.Seconds(0.1f);
         Assert.Equal("Level1_02_build", SceneManager.GetActiveScene().name);
+        Assert.NotNull(Object.FindObjectOfType<BackgroundMusic>());
 
+        // Back on the start screen the level's music ends.
         OpenWorld("World_1");
+        Assert.Null(Object.FindObjectOfType<BackgroundMusic>());
         Tap(Door("Gate 1"));
         TestGame.Frames(1);
         Assert.True(StartScreenTests.Shown("LoadingLevelPanel"));
@@ -84,10 +87,16 @@ public class WorldsTests
         {
             SavedData.AddLevelPassed("Level1_0" + i + "_build");
         }
-        OpenWorld("World_2");
+        // World_2 is open from the start, its first door only after five levels; one world's doors show at a time.
+        OpenWorld("World_1");
+        TestGame.Do("click World_2Button");
+        TestGame.Seconds(0.3f);
         Assert.True(StartScreenTests.Shown("World_2LevelsPanel"));
         Assert.False(StartScreenTests.Shown("World_1LevelsPanel"));
         Assert.Equal("close_door", Door("Gate 1").levelSprite.spriteName);
+        TestGame.Do("click StartButton");
+        TestGame.Seconds(0.3f);
+        Assert.False(StartScreenTests.Shown("WorldSelectionPanel"));
 
         StartScreenTests.Run(null, folder);
         SavedData.AddLevelPassed("Level1_05_build");

@@ -288,6 +288,7 @@ namespace UnityEngine
             if (!mb.coreAwoken && go.activeInHierarchy)
             {
                 mb.coreAwoken = true;
+                FillSerialized(mb);
                 Send(mb, "Awake");
             }
             bool want = mb.coreEnabled && !mb.coreDestroyed && go.activeInHierarchy;
@@ -947,6 +948,29 @@ namespace UnityEngine
             }
             return t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)
                 || ((Serializable(t) || IsStub(t)) && !t.IsGenericType && !t.IsAbstract && !typeof(Delegate).IsAssignableFrom(t) && t.Assembly != typeof(object).Assembly);
+        }
+
+        // Unity's serializer leaves no serialized string, array, List or [Serializable] field of a script null.
+        static void FillSerialized(object target, int depth = 0)
+        {
+            if (IsStub(target.GetType()) || depth > 7)
+            {
+                return;
+            }
+            foreach (FieldInfo f in SerializedFields(target.GetType()))
+            {
+                Type t = f.FieldType;
+                if (f.GetValue(target) != null || typeof(Object).IsAssignableFrom(t))
+                {
+                    continue;
+                }
+                object value = t == typeof(string) ? "" : t.IsArray ? Array.CreateInstance(t.GetElementType(), 0) : NewInstance(t);
+                f.SetValue(target, value);
+                if (!t.IsArray && t != typeof(string) && !t.IsGenericType)
+                {
+                    FillSerialized(value, depth + 1);
+                }
+            }
         }
 
         // The fields Unity serializes for a type (public or [SerializeField]), for Resources' JSON.
