@@ -61,7 +61,7 @@ public static class Program
                 Screen();
                 break;
             case "dump":
-                Dump(arg);
+                Dump(words.Length > 2 ? arg + " " + words[2] : arg);
                 break;
             case "quit":
                 return false;

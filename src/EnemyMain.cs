@@ -262,6 +262,7 @@ public class EnemyMain : MonoBehaviour
 			case LevelState.ND_HALF_REPLAYING:
 				CancelInvoke("Invoke_AutoRespawn");
 				Reset();
+				EVENT_OnCurrentCameraAreaChanged(NB_Singleton<CameraAreas>.Instance.GetArea(NB_Singleton<CameraFollow>.Instance.GetCurrenCameraIndex()));
 				break;
 			case LevelState.COMPLETED:
 				if (_State != EnemyState.DEAD)

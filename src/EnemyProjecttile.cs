@@ -47,6 +47,7 @@ public class EnemyProjecttile : MonoBehaviour
 		if(trailEffect != null) trailEffect.time = 0f;
 
 		rigidBody2d.isKinematic = true;
+		rigidBody2d.velocity = Vector2.zero;
 		this.renderObject.SetActive (false);
 
 		NB_Singleton<SFXManager>.Instance.PlayEnemyProjectileStartSFX(this.endClip);

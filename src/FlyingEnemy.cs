@@ -122,7 +122,7 @@ public class FlyingEnemy : AirEnemyMain
 							_AnimState = EnemyAnimState.MOVE;
 							_Direction *= -1;
 						}
-						base.transform.Translate(Vector3.left * Time.deltaTime * _currentSpeed);
+						base.transform.Translate(Vector3.left * _Direction * Time.deltaTime * _currentSpeed);
 					}
 					_foundPlayer = _targetFinder.FoundTarget();
 				}

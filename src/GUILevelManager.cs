@@ -688,7 +688,6 @@ public class GUILevelManager : NB_Singleton<GUILevelManager>
         LevelStates.State = LevelState.COMPLETED;
         _isEnding = true;
         nextLevelLabel.text = "Go to end";
-        SavedData.countCompletion++;
     }
 
     private void EVENT_OnTakingCoin(int quantity)

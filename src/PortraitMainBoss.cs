@@ -299,6 +299,7 @@ public class PortraitMainBoss : EnemyMain
         yield return base.IEDying(true);
 
         OnMainBossDied.Invoke(gameObject.transform);
+        EVENT.EventBossDied();
 
         gameObject.SetActive(false);
     }

@@ -115,7 +115,7 @@ public class SpawnerEnemy : AirEnemyMain
 								_AnimState = EnemyAnimState.MOVE;
 								_Direction = _Direction * -1;
 							}
-							transform.Translate(Vector3.left * Time.deltaTime * _normalSpeed);
+							transform.Translate(Vector3.left * _Direction * Time.deltaTime * _normalSpeed);
 
 							foundPlayer = _targetFinder.FoundTarget();
 						}

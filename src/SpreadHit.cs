@@ -59,6 +59,7 @@ public class SpreadHit : EnemyProjecttile
 
 
 		rigidBody2d.isKinematic = true;
+		rigidBody2d.velocity = Vector2.zero;
 		this.renderObject.SetActive (false);
 		_cicleCollider.enabled = false;
 

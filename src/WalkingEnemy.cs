@@ -118,7 +118,7 @@ public class WalkingEnemy : GroundEnemyMain
 							return;
 						}
 					}
-					transform.Translate(Vector3.left * Time.deltaTime * _currentSpeed);
+					transform.Translate(Vector3.left * _Direction * Time.deltaTime * _currentSpeed);
 				}
 			}
 
@@ -158,7 +158,7 @@ public class WalkingEnemy : GroundEnemyMain
 			ChangeDirection();
 		}
 
-		transform.Translate(Vector3.left * Time.deltaTime * _currentSpeed);
+		transform.Translate(Vector3.left * _Direction * Time.deltaTime * _currentSpeed);
 	}
 
 	private void ChangeDirection()

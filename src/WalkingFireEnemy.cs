@@ -130,7 +130,7 @@ public class WalkingFireEnemy : GroundEnemyMain
         if(distanceFromStartPoint >= _currentRange || CheckObstacleAhead() || !CheckGroundAhead())
             ChangeDirection();
 
-        transform.Translate(Vector3.left * Time.deltaTime * _currentSpeed);
+        transform.Translate(Vector3.left * _Direction * Time.deltaTime * _currentSpeed);
     }
 
     void Fire()

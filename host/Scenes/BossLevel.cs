@@ -7,6 +7,7 @@ public static partial class Scenes
     // arena. His death opens the gates again, breaks the final wall and lights the final door (room 5), tapped to end.
     static void BossLevel()
     {
+        Physics2D.IgnoreLayerCollision(Layers.Enemy, Layers.Enemy);
         foreach (int layer in new[] { 0, Layers.Enemy, Layers.EnemyProjectile })
         {
             Physics2D.IgnoreLayerCollision(Layers.EnemyProjectile, layer);
@@ -31,6 +32,13 @@ public static partial class Scenes
         Doors(root, generator, new Vector2(3f, 2f), new Vector2(88f, 2f));
         Make.Set(generator, "coin", Coin(null, 0f, 0f, true));
         Coin(map, 8f, 1.5f, false);
+        foreach (float x in new[] { 22f, 42f, 65f })
+        {
+            GameObject checkPoint = LevelProp("CheckPoint", map, x, 2f, 0.5f, 2f);
+            Make.Add<BoxCollider2D>(checkPoint, ("size", new Vector2(0.5f, 2f)), ("isTrigger", true));
+            Make.Add<CheckPoint>(checkPoint, ("text", Make.Object("CheckPointText", checkPoint.transform, 0f, 1.5f)),
+                ("unactiveCheckPoint", LevelSprite(0.5f, 2f)), ("activeCheckPoint", LevelSprite(0.5f, 2f)));
+        }
 
         GameObject mob = FlyingMob();
         GameObject fx = SummonEffect(root, "SummonEffect");
@@ -41,7 +49,7 @@ public static partial class Scenes
             ("summonEffect", SummonEffect(root, "SummonEffect3")), ("summoningDelay", 2f), ("numberOfMobs", 2f));
 
         // The main boss's portrait (tagged Boss, so the exit door waits for him) with his paths.
-        GameObject portrait = Make.Object("MainBossPortrait", root, 72f, 2.5f);
+        GameObject portrait = Make.Object("MainBossPortrait", root, 72f, 2.1f);
         portrait.tag = Tag.BOSS;
         Transform[] paths = { BossPoints("Path0", portrait.transform, -5f, 5f), BossPoints("Path1", portrait.transform, 4f, -4f) };
         GameObject boss = BossBody("PortraitMainBoss", portrait.transform, 2f);
@@ -114,10 +122,10 @@ public static partial class Scenes
         return gate;
     }
 
-    // A side boss in its portrait: the boss and its points at the portrait's centre (x, 2.5).
+    // A side boss in its portrait: the boss and its points at the portrait's centre (x, 2).
     static T SideBoss<T>(Transform parent, float x, params (string field, object value)[] fields) where T : EnemyMain
     {
-        GameObject portrait = Make.Object(typeof(T).Name + "Portrait", parent, x, 2.5f);
+        GameObject portrait = Make.Object(typeof(T).Name + "Portrait", parent, x, 2f);
         Transform points = BossPoints("Points", portrait.transform, -4f, 4f);
         GameObject boss = BossBody(typeof(T).Name, portrait.transform, 1.5f);
         Make.Add<EnemyHealthBasic>(boss, ("enemyBody", boss.transform.GetChild(0).gameObject), ("healthPoint", 3f));

@@ -20,7 +20,7 @@ public static partial class Scenes
         MovingPlatform(map, 24f, 3f, 30f, 3f);
 
         Doors(root, generator, new Vector2(3f, 2f), new Vector2(38f, 2f));
-        Positions(map, Tag.KEY_POSITION, new Vector2(6f, 1.5f), new Vector2(8.5f, 4.5f), new Vector2(36f, 1.5f));
+        Positions(map, Tag.KEY_POSITION, new Vector2(6f, 1.5f), new Vector2(17f, 1.5f), new Vector2(36f, 1.5f));
         Positions(map, Tag.TREASURE_POSITION, new Vector2(18f, 1.5f), new Vector2(26f, 1.5f));
         Make.Set(generator, "_key", KeyPrefab());
         Make.Set(generator, "_numberOfKeys", 2);

@@ -9,6 +9,7 @@ public static partial class Scenes
     {
         GameObject managerObject = Make.Object("ShopManager", ui);
         managerObject.AddComponent<AudioSource>();
+        managerObject.AddComponent<ShopRowNames>();
         ShopManager shop = Make.Add<ShopManager>(managerObject,
             ("purchasedClip", ShopClip("purchased")), ("selectingClip", ShopClip("selecting")), ("openTreasureClip", ShopClip("treasure")),
             ("itemCollection", Resources.Load<ShopItemCollection>("Collections/ShopItemCollection")),
@@ -44,7 +45,6 @@ public static partial class Scenes
         // The weapon rows: ShopManager copies this row per item of its collection and destroys it.
         Transform grid = Make.Object("ItemGrid", panel).transform;
         Make.Add<UIGrid>(grid.gameObject, ("arrangement", UIGrid.Arrangement.Vertical), ("cellHeight", 100f));
-        grid.gameObject.AddComponent<ShopRowNames>();
         GameObject row = Make.Object("ItemShop", grid);
         ItemShop item = Make.Add<ItemShop>(row, ("priceLabel", Make.Label("PriceLabel", row.transform)),
             ("coinSprite", Make.Sprite("CoinSprite", row.transform)), ("equipLabel", Make.Label("EquipLabel", row.transform)),
@@ -165,7 +165,7 @@ class ShopRowNames : MonoBehaviour
 {
     void LateUpdate()
     {
-        foreach (ItemShop row in GetComponentsInChildren<ItemShop>())
+        foreach (ItemShop row in GetComponent<ShopManager>().itemGrid.GetComponentsInChildren<ItemShop>(true))
         {
             row.buyButton.name = "BuyButton_" + row.iconSprite.spriteName;
         }

@@ -7,6 +7,71 @@ using Xunit;
 // Ads, achievements and in-app purchases, switched on by the server's default settings.
 public class AdsTests
 {
+    static string Printed(Action action)
+    {
+        StringWriter output = new StringWriter();
+        TextWriter console = Console.Out;
+        Console.SetOut(output);
+        try
+        {
+            action();
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+        return output.ToString();
+    }
+
+    [Fact]
+    public void FromTheStartScreenThroughALevelAndBack()
+    {
+        OnlineTests.Fresh();
+        SavedData.tutorial = true;
+        SavedData.realTotalRespawn = 49;
+        HomeManager.fromIntro = true;
+        TestGame.Do("scene " + SceneName.HOME);
+        TestGame.Seconds(1.6f);
+        Assert.False(AdsService.banner.IsOnScreen);
+        // Signed in on the device login: the tutorial done gives the castle one, and the side menu lists it.
+        Assert.Contains("YOUR_ACHIEVEMENT_ID_9", Printed(() => TestGame.Do("click AchievementButton")));
+
+        TestGame.Do("scene Level1_01_build");
+        UnityEngine.Object.Destroy(GameObject.Find("Content"));
+        TestGame.Seconds(1.2f);
+        TestGame.Do("click PauseButton");
+        Assert.True(AdsService.banner.IsOnScreen);
+        TestGame.Do("click ResumeButton");
+        Assert.False(AdsService.banner.IsOnScreen);
+
+        // The 50th respawn unlocks its achievement.
+        Transform hero = CharacterManager.Instance.transform;
+        GameObject spikes = new GameObject("Spikes");
+        spikes.layer = Layers.Trap;
+        spikes.transform.position = new Vector3(34f, 1.2f, 0f);
+        spikes.AddComponent<BoxCollider2D>().isTrigger = true;
+        hero.position = new Vector3(34f, 1.5f, 0f);
+        for (int i = 0; i < 600 && CharacterManager.Instance.GetCharState() == CharacterState.ALIVE; i++)
+        {
+            TestGame.Frames(1);
+        }
+        UnityEngine.Object.Destroy(spikes);
+        TestGame.Seconds(2.2f);
+        Assert.Contains("YOUR_ACHIEVEMENT_ID_1", SavedData.achievements);
+
+        // Leaving after half a minute shows an interstitial.
+        TestGame.Seconds(30f);
+        TestGame.Do("click PauseButton");
+        Assert.Contains("interstitial shown", Printed(() =>
+        {
+            TestGame.Do("click MainMenuButton");
+            TestGame.Seconds(2f);
+        }));
+        Assert.Equal(SceneName.HOME, UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        Assert.False(AdsService.banner.IsOnScreen);
+        Assert.Empty(Engine.Errors);
+    }
+
     [Fact]
     public void InterstitialsCallBackWhenClosedOnEitherNetwork()
     {
@@ -33,7 +98,7 @@ public class AdsTests
     }
 
     [Fact]
-    public void BannerOnlyWhilePausedAndVideoRewardsOnlyWhenReady()
+    public void RewardedVideoRewardsOnlyOnceTheServerSwitchedItOn()
     {
         OnlineTests.Fresh();
         OnlineTests.Services();
@@ -41,14 +106,6 @@ public class AdsTests
         AdsService.Instance.ShowUnityVideoAd(() => rewards++);
         TestGame.Frames(8);
         Assert.Equal(0, rewards);
-        Assert.False(AdsService.banner.IsOnScreen);
-
-        LevelStates.State = LevelState.PLAYING;
-        LevelStates.State = LevelState.PAUSING;
-        Assert.True(AdsService.banner.IsOnScreen);
-        LevelStates.State = LevelState.PLAYING;
-        Assert.False(AdsService.banner.IsOnScreen);
-
         AdsService.Instance.ShowUnityVideoAd(() => rewards++);
         Assert.Equal(1, rewards);
         Assert.Empty(Engine.Errors);
@@ -88,6 +145,10 @@ public class AdsTests
         generator.DisableKey(taken.gameObject);
         EVENT.EventDroppedKeys();
         hero.transform.position = new Vector3(30f, 5f, 0f);
+        Environment.SetEnvironmentVariable("GAMESPARKS_OFFLINE", "1");
+        Respawn();
+        Environment.SetEnvironmentVariable("GAMESPARKS_OFFLINE", null);
+        Assert.False(box.activeSelf);
         Respawn();
         Assert.True(box.activeSelf);
 
@@ -104,15 +165,13 @@ public class AdsTests
     }
 
     [Fact]
-    public void AchievementsUnlockOnceEachAndTheListOpens()
+    public void AchievementsUnlockOnceEach()
     {
         OnlineTests.Fresh();
         SavedData.tutorial = true;
         int sent = 0;
         GooglePlayManager.ActionAchievementUpdated += result => sent++;
         OnlineTests.Services();
-        SideMenuManager menu = null;
-        Engine.Build(() => menu = Make.Add<SideMenuManager>(Make.Object("SideMenu"), ("creditPanel", Make.Object("CreditPanel"))));
         TestGame.Frames(8);
         // Signed in on the device login; the tutorial done gives the castle one.
         Assert.Equal(1, sent);
@@ -126,19 +185,6 @@ public class AdsTests
         }
         Assert.Equal(3, sent);
         Assert.Equal(3, SavedData.achievements.FindAll(a => a.Length > 0).Count);
-
-        StringWriter output = new StringWriter();
-        TextWriter console = Console.Out;
-        Console.SetOut(output);
-        try
-        {
-            menu.OpenAchivement_Pressed();
-        }
-        finally
-        {
-            Console.SetOut(console);
-        }
-        Assert.Contains("YOUR_ACHIEVEMENT_ID_4", output.ToString());
         Assert.Empty(Engine.Errors);
     }
 

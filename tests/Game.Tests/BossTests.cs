@@ -1,26 +1,106 @@
+using System;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
-using Xunit.Abstractions;
 
 public class BossTests
 {
-    readonly ITestOutputHelper output;
-    public BossTests(ITestOutputHelper output) { this.output = output; }
+    EnemyMain[] bosses;
 
-    void Errors() { foreach (var e in Engine.Errors) output.WriteLine(e.ToString()); Engine.Errors.Clear(); }
+    static Transform Hero => CharacterManager.Instance.transform;
+    static GameObject Find(string name) => GameObject.Find(name);
 
-    [Fact]
-    public void Scratch()
+    // The boss level, with its four bosses (those out of the hero's room are put to sleep once it starts).
+    void Start()
     {
         TestGame.Start(Scenes.BOSS_LEVEL);
+        bosses = new[] { "PortraitSideBoss1", "PortraitSideBoss2", "PortraitSideBoss3", "PortraitMainBoss" }
+            .Select(n => Find(n).GetComponent<EnemyMain>()).ToArray();
         TestGame.Seconds(3);
-        Errors();
-        var hero = CharacterManager.Instance.transform;
-        output.WriteLine("hero " + hero.position + " state " + LevelStates.State + " cam " + CameraFollow.Instance.currentAreaIndex);
-        foreach (var b in Object.FindObjectsOfType<EnemyMain>()) output.WriteLine(b.name + " " + b.transform.position + " " + b.GetState() + " active " + b.gameObject.activeInHierarchy);
-        hero.position = new Vector3(10f, 1.5f, 0f);
-        for (int i = 0; i < 10; i++) { TestGame.Seconds(0.5f); output.WriteLine("t " + Time.time + " hero " + hero.position + " " + CharacterManager.Instance.GetCharState() + " boss1 " + GameObject.Find("PortraitSideBoss1")?.transform.position); }
-        Errors();
+    }
+
+    // As a player: walks at the boss, firing, until it dies.
+    static void Fight(EnemyMain boss)
+    {
+        Input.SetAxis("Fire1", 1f);
+        for (int i = 0; i < 900 && boss.GetState() != EnemyState.DEAD; i++)
+        {
+            float dx = boss.transform.position.x - Hero.position.x;
+            Input.SetAxis("Horizontal", Math.Abs(dx) > 3f ? Math.Sign(dx) : 0f);
+            TestGame.Seconds(0.1f);
+        }
+        Input.SetAxis("Fire1", 0f);
+        Input.SetAxis("Horizontal", 0f);
+        Assert.Equal(EnemyState.DEAD, boss.GetState());
+    }
+
+    static void WalkTo(float x)
+    {
+        for (int i = 0; i < 900 && Math.Abs(Hero.position.x - x) > 0.3f; i++)
+        {
+            Input.SetAxis("Horizontal", Math.Sign(x - Hero.position.x));
+            TestGame.Frames(1);
+        }
+        Input.SetAxis("Horizontal", 0f);
+        TestGame.Frames(2);
+    }
+
+    // A tap on the screen at that point of the world.
+    static void Tap(Vector3 at)
+    {
+        Input.SetMousePosition(Camera.main.WorldToScreenPoint(at));
+        Input.SetMouse(0, true);
+        TestGame.Frames(1);
+        Input.SetMouse(0, false);
+        TestGame.Frames(1);
+    }
+
+    void KillSideBosses()
+    {
+        for (int i = 0; i < 3; i++)
+        {
+            Fight(bosses[i]);
+            TestGame.Seconds(8);
+        }
+        TestGame.Seconds(2);
+    }
+
+    [Fact]
+    public void SideBossesOpenTheGateTheMainBossTheDoorThatEndsTheGame()
+    {
+        Start();
+        KillSideBosses();
+        foreach (string symbol in new[] { "ActiveSymbol1", "ActiveSymbol2", "ActiveSymbol3" })
+        {
+            Assert.Equal(Color.white, Find(symbol).GetComponent<SpriteRenderer>().color);
+        }
+        WalkTo(56f);
+        Assert.True(Find("Gate1Label").activeInHierarchy);
+        Tap(Find("Gate1").transform.position);
+        TestGame.Seconds(3);
+        Assert.Equal(63f, Hero.position.x, 1);
+        Assert.False(Find("Gate1").GetComponent<Collider2D>().enabled);
+        Assert.False(Find("ExitDoor").GetComponent<Collider2D>().enabled);
+
+        Fight(bosses[3]);
+        TestGame.Seconds(3);
+        Assert.True(Find("FinalWall").GetComponent<FinalWall>().breaked);
+        Assert.True(Find("Gate2").GetComponent<Collider2D>().enabled);
+        Assert.True(Find("ExitDoor").GetComponent<Collider2D>().enabled);
+        WalkTo(84f);
+        Assert.True(Find("TapToEnterLabel").activeInHierarchy);
+        Tap(Find("FinalDoor").transform.position);
+        TestGame.Seconds(3);
+        Assert.Equal(LevelState.COMPLETED, LevelStates.State);
+        Assert.Equal(1, SavedData.countCompletion);
+        Assert.Contains(Scenes.BOSS_LEVEL, SavedData.levelsPassed);
+        Assert.Equal("Go to end", Find("NextLevelLabel").GetComponent<UILabel>().text);
+        Tap(Find("FinalDoor").transform.position);
+        TestGame.Do("click NextLevelButton");
+        TestGame.Seconds(4);
+        Assert.Equal(SceneName.INTRO, SceneManager.GetActiveScene().name);
+        Assert.Equal(1, SavedData.countCompletion);
+        Assert.Empty(Engine.Errors);
     }
 }

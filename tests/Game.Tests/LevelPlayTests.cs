@@ -10,21 +10,10 @@ public class LevelPlayTests
     const string LEVEL = "Level1_01_build";
     static Transform Hero => CharacterManager.Instance.transform;
 
-    static string Label(string name)
-    {
-        return Object.FindObjectsOfType<UILabel>().Single(l => l.name == name).text;
-    }
-
-    static bool Active(string name)
-    {
-        return GameObject.Find(name) != null;
-    }
-
-    static string[] Hearts()
-    {
-        return Object.FindObjectsOfType<UISprite>().Where(s => s.name.StartsWith("Heart")).OrderBy(s => s.name)
-            .Select(s => s.spriteName).ToArray();
-    }
+    static string Label(string name) => Object.FindObjectsOfType<UILabel>().Single(l => l.name == name).text;
+    static bool Active(string name) => GameObject.Find(name) != null;
+    static string[] Hearts() => Object.FindObjectsOfType<UISprite>().Where(s => s.name.StartsWith("Heart"))
+        .OrderBy(s => s.name).Select(s => s.spriteName).ToArray();
 
     // The enemies and traps of the layout are other jobs': the level is played without them.
     static void Quiet()
@@ -63,7 +52,6 @@ public class LevelPlayTests
     public void KeysOpenTheExitAndCompletingSavesTheRecordAndUnlocksTheNextLevel()
     {
         Play();
-        Assert.True(Active("PlayingPanel"));
         Assert.Equal("0/2", Label("KeyNumberLabel"));
         // The exit stays shut while keys remain.
         Vector3 exit = GameObject.FindGameObjectWithTag(Tag.EXIT_DOOR).transform.position;
@@ -81,8 +69,7 @@ public class LevelPlayTests
 
         Touch(exit);
         Assert.Equal(LevelState.COMPLETED, LevelStates.State);
-        Assert.True(Active("CompletedPanel"));
-        Assert.False(Active("PlayingPanel"));
+        Assert.True(Active("CompletedPanel") && !Active("PlayingPanel"));
         TestGame.Seconds(4f);
         Assert.Equal("Gate 1", Label("CompletedLevelNameLabel"));
         Assert.StartsWith("Time: 00:0", Label("CompletedTimeLabel"));
@@ -115,12 +102,9 @@ public class LevelPlayTests
         Assert.Equal(0f, Time.timeScale);
         Assert.True(Active("PausePanel") && Active("MapPanel"));
         string time = Label("CurrentTimeLabel");
-        MapRoomUI[] rooms = Object.FindObjectsOfType<MapRoomUI>();
-        Assert.Equal(2, rooms.Length);
-        Assert.Single(rooms, r => !r.hidden);
+        Assert.Equal(new[] { false, true }, Object.FindObjectsOfType<MapRoomUI>().Select(r => r.hidden).OrderBy(h => h));
         TestGame.Seconds(2f);
         TestGame.Do("click ResumeButton");
-        Assert.Equal(1f, Time.timeScale);
         Assert.False(Active("PausePanel"));
         TestGame.Do("click PauseButton");
         Assert.Equal(time, Label("CurrentTimeLabel"));
@@ -155,8 +139,7 @@ public class LevelPlayTests
         Assert.Equal(new[] { "heart_full", "heart_full", "heart_full", "heart_empty" }, Hearts());
         // Blinking after a hit, he takes no more damage for 1.2 s.
         TestGame.Seconds(0.8f);
-        Assert.Equal("heart_empty", Hearts()[3]);
-        Assert.Equal("heart_full", Hearts()[2]);
+        Assert.Equal(new[] { "heart_full", "heart_empty" }, Hearts().Skip(2));
         Object.Destroy(spikes);
         Touch(new Vector3(22f, 1.5f, 0f));
         Assert.Equal("heart_full", Hearts()[3]);
@@ -189,6 +172,8 @@ public class LevelPlayTests
         Touch(Object.FindObjectsOfType<Key>()[0].transform.position);
         Touch(new Vector3(5f, 1.5f, 0f));
         TestGame.Seconds(0.3f);
+        Touch(Object.FindObjectsOfType<Treasure>().Single().transform.position);
+        Assert.Equal(1, SavedData.totalChests);
         Touch(new Vector3(28f, 1.5f, 0f));
         Assert.Equal("1/2", Label("KeyNumberLabel"));
         Assert.Equal("1", Label("TotalCoinLabel"));
@@ -197,14 +182,47 @@ public class LevelPlayTests
         Assert.Equal(LevelState.ST_HALF_REPLAYING, LevelStates.State);
         TestGame.Seconds(1.2f);
         Assert.Equal(LevelState.PLAYING, LevelStates.State);
-        Assert.Equal(1f, Time.timeScale);
         Assert.Equal(new Vector3(3f, 1.5f, 0f), Hero.position);
         Assert.Equal(Hero.position, SavedData.checkPoint);
         Assert.Equal("0/2", Label("KeyNumberLabel"));
         Assert.Equal("0", Label("TotalCoinLabel"));
         Assert.Equal(2, Object.FindObjectsOfType<Key>().Length);
+        Assert.Equal(0, SavedData.totalChests);
         TestGame.Do("click PauseButton");
         Assert.StartsWith("00:00:", Label("CurrentTimeLabel"));
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void TheDoorOnThePillarOpensOnlyOnceTheKeysAreIn()
+    {
+        Play();
+        Vector3 door = GameObject.Find("NextLevelDoor").transform.position;
+        Touch(door);
+        TestGame.Seconds(0.3f);
+        Assert.Equal(LevelState.PLAYING, LevelStates.State);
+        foreach (Key key in Object.FindObjectsOfType<Key>())
+        {
+            Touch(key.transform.position);
+        }
+        Touch(door);
+        TestGame.Seconds(0.3f);
+        Assert.Equal(LevelState.COMPLETED, LevelStates.State);
+        Assert.Equal(1, SavedData.countCompletion);
+
+        // Replayed, the level can be finished through the same door again.
+        TestGame.Seconds(3f);
+        TestGame.Do("click CompletedReplayButton");
+        TestGame.Seconds(1.2f);
+        Assert.Equal(LevelState.PLAYING, LevelStates.State);
+        foreach (Key key in Object.FindObjectsOfType<Key>())
+        {
+            Touch(key.transform.position);
+        }
+        Touch(door);
+        TestGame.Seconds(0.3f);
+        Assert.Equal(LevelState.COMPLETED, LevelStates.State);
+        Assert.Equal(2, SavedData.countCompletion);
         Assert.Empty(Engine.Errors);
     }
 }

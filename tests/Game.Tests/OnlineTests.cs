@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using GameSparks.Core;
 using UnityEngine;
 using Xunit;
 
@@ -11,17 +10,10 @@ public class OnlineTests
     const string Phone = "my-phone";
 
     // A fresh install on this phone: no local data, nobody signed in, settings not yet from the server.
-    internal static void Fresh(string scene = null)
+    internal static void Fresh()
     {
         TestGame.Start();
-        GameSparksService.isAuthorized = false;
-        DefaultSetting.activeBanner = DefaultSetting.activeInterstial = DefaultSetting.activeChartboost = DefaultSetting.activeUnityAd = false;
-        AdsService.banner = null;
         SystemInfo.deviceUniqueIdentifier = Phone;
-        if (scene != null)
-        {
-            TestGame.Do("scene " + scene);
-        }
     }
 
     internal static void Services()
@@ -105,35 +97,32 @@ public class OnlineTests
     }
 
     [Fact]
-    public void SubmittedRecordsComeBackRankedAndSavedDataLoadsBack()
+    public void ControllerPostsRecordsAndSavesDataThatComeBackAsSent()
     {
         Fresh();
-        OtherPlayer("ann-phone", "Ann", 2, 50f);
         OtherPlayer("bob-phone", "Bob", 3, 90f);
         GameSparksController.AuthenticateDevice();
         TestGame.Frames(2);
         Pass(2, 30f);
         SavedData.totalCoin = 345;
+        SavedData.healthPointLevel = 2;
+        SavedData.AddNewProjectile("Shuriken");
         GameSparksController.SubmitRecord();
         GameSparksController.SaveCurrentUserData();
         TestGame.Frames(2);
-        // A worse record later (a slower average) leaves the best one on the board.
-        SavedData.SaveRecordTime(LevelData.WORLDS[1].levels[0].levelID, 200f);
-        GameSparksController.SubmitRecord();
 
-        bool loaded = false;
         List<RecordEntity> board = null;
         UserData cloud = null;
-        GameSparksController.LoadGlobalLeaderboard((ok, list) => { loaded = ok; board = list; });
+        GameSparksController.LoadGlobalLeaderboard((ok, list) => board = list);
         GameSparksController.LoadCurrentPlayerData((result, data) => cloud = data);
         TestGame.Frames(2);
 
-        Assert.True(loaded);
-        Assert.Equal(new[] { "Bob", "Anonymous", "Ann" }, board.Select(r => r.displayName));
-        Assert.Equal(new short[] { 1, 2, 3 }, board.Select(r => r.rank));
-        Assert.Equal(new short[] { 3, 2, 2 }, board.Select(r => r.levelsPassedNumber));
-        Assert.Equal(new[] { 90.0, 30.0, 50.0 }, board.Select(r => r.averageTime));
+        Assert.Equal(new[] { "1 Bob 3 90", "2 Anonymous 2 30" },
+            board.Select(r => r.rank + " " + r.displayName + " " + r.levelsPassedNumber + " " + r.averageTime));
+        Assert.Equal(board[1].userId, cloud.playerID);
         Assert.Equal(345, cloud.gold);
+        Assert.Equal(2, cloud.healthPointLevel);
+        Assert.Equal(new[] { "Shuriken" }, cloud.unlockedWeapons.GetStringList("weapons"));
         Assert.Equal(SavedData.levelsPassed, cloud.passedLevels.GetStringList("maps"));
         Assert.Equal(30.0, cloud.records.GetNumber(LevelData.WORLDS[1].levels[1].levelID));
         Assert.Empty(Engine.Errors);

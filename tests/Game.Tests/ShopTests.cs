@@ -98,6 +98,11 @@ public class ShopTests
         Assert.Equal(5000 - 3250 - 1500, SavedData.totalCoin);
         Assert.True(GameObject.Find("HealthMaxLabel").GetComponent<UILabel>().enabled);
         Assert.Equal("Key Finder +5", GameObject.Find("KeyFinderLabel").GetComponent<UILabel>().text);
+
+        // In a level the hero has 3 + 5 hearts, all full.
+        TestGame.Do("scene Level1_01_build");
+        TestGame.Seconds(2);
+        Assert.Equal("heart_full", GameObject.Find("Heart7").GetComponent<UISprite>().spriteName);
         Assert.Empty(Engine.Errors);
     }
 
