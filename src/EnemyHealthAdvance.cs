@@ -120,6 +120,7 @@ public class EnemyHealthAdvance : EnemyHealth
 
 	protected override void ResetHealthPoint()
 	{
+		_currentIndex = 0;
 		InitIalize();
 	}
 }

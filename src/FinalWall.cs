@@ -79,6 +79,7 @@ public class FinalWall : MonoBehaviour
 				{
 					_listWalls[i].Value.transform.position = _listWalls[i].Key;
 					_listWalls[i].Value.isKinematic = true;
+					_listWalls[i].Value.velocity = Vector2.zero;
 				}
 
 				explosion.SetActive(false);

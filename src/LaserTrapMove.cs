@@ -81,7 +81,7 @@ public class LaserTrapMove : MoveableTrap
         if (axis == MoveAxis.HORIZONTAL)
         {
             transform.localScale = new Vector2(_direction * _startScale.x, _startScale.y);
-            transform.Translate(Vector3.left * Time.deltaTime * moveSpeed);
+            transform.Translate(Vector3.left * _direction * Time.deltaTime * moveSpeed);
         }
         else
         {

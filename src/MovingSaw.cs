@@ -79,14 +79,14 @@ public class MovingSaw : MoveableTrap
         if (axis == MoveAxis.HORIZONTAL)
         {
             transform.localScale = new Vector2(_direction * _startScale.x, _startScale.y);
-            transform.Translate(Vector3.left * Time.deltaTime * moveSpeed);
+            transform.Translate(Vector3.left * _direction * Time.deltaTime * moveSpeed);
 
             inputCheckVector = Vector2.right;
         }
         else
         {
             transform.localScale = new Vector2(_startScale.x, -_direction * _startScale.y);
-            transform.Translate(Vector3.up * Time.deltaTime * moveSpeed);
+            transform.Translate(Vector3.up * -_direction * Time.deltaTime * moveSpeed);
 
             inputCheckVector = Vector2.up;
         }

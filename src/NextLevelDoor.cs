@@ -95,6 +95,7 @@ public class NextLevelDoor : MonoBehaviour {
         if (e.levelState == LevelState.ND_HALF_REPLAYING) {
             StopCoroutine ("CheckDoorIsAvailable");
             _state = DoorState.Close;
+            _enteredDoor = false;
         }
     }
 }

@@ -233,12 +233,12 @@ public class ObjectGenerator : NB_Singleton<ObjectGenerator>
 
 	internal int GetPureCoinNumber()
 	{
-		return _dropable;
+		return _pure;
 	}
 
 	internal int GetDropAbleCoinNumber()
 	{
-		return _pure;
+		return _dropable;
 	}
 
 	internal int GetNumberOfFreeKey()

@@ -21,17 +21,10 @@ public static partial class Scenes
         return go;
     }
 
-    // The weapons of the shop, as the ProjectileCollection asset lists them, with their prefabs under Resources/Projectiles.
+    // The weapons of the ProjectileCollection asset (the shop's list), each a prefab under Resources/Projectiles.
     static ProjectileCollection Projectiles()
     {
-        ProjectileCollection collection = ScriptableObject.CreateInstance<ProjectileCollection>();
-        collection.name = "ProjectileCollection";
-        collection.projectiles = new List<ProjectileEntity>
-        {
-            new ProjectileEntity { id = "weapon_1", name = "Chakram", poolQuantity = 1, damage = 1f, range = 5f, speed = 12f, rate = 0.3f },
-            new ProjectileEntity { id = "weapon_2", name = "Twin Chakram", poolQuantity = 2, damage = 1f, range = 6f, speed = 14f, rate = 0.25f },
-            new ProjectileEntity { id = "weapon_3", name = "Heavy Chakram", poolQuantity = 2, damage = 2f, range = 7f, speed = 14f, rate = 0.25f },
-        };
+        ProjectileCollection collection = Resources.Load<ProjectileCollection>("Collections/ProjectileCollection");
         foreach (ProjectileEntity entity in collection.projectiles)
         {
             entity.fireClip = AudioClip.Create(entity.id + "_fire", 4410, 1, 44100, false);
@@ -209,7 +202,11 @@ public static partial class Scenes
 
         Transform playing = (gui.playingUI = Make.Object("PlayingPanel", ui)).transform;
         Make.Button("PauseButton", playing, gui.Pause_Clicked);
-        ControlButtons(playing, input);
+        GameObject suggestion = Make.Object("AdSuggestionBox", playing);
+        AdSuggestionWidget widget = Make.Add<AdSuggestionWidget>(Make.Object("AdSuggestionWidget", playing), ("suggestionBox", suggestion));
+        Make.Button("AdSuggestionButton", suggestion.transform, widget.Suggestion_Pressed);
+        GameObject controls = Make.Object("Controls", playing);
+        ControlButtons(controls.transform, input);
         gui.playingTimeLabel = Make.Label("PlayingTimeLabel", playing);
         gui.keyNumberLabel = Make.Label("KeyNumberLabel", playing, "0/0");
         gui.godLabel = Make.Label("GodLabel", playing);
@@ -232,7 +229,7 @@ public static partial class Scenes
         gui.levelNameLabel = Make.Label("LevelNameLabel", pausing);
         gui.bestRecordLabel = Make.Label("BestRecordLabel", pausing);
         gui.currentTimeLabel = Make.Label("CurrentTimeLabel", pausing);
-        gui.hidenObjects = new[] { Make.Object("Controls", playing) };
+        gui.hidenObjects = new[] { controls };
         gui.mapPanel = MapPanel(ui);
 
         Transform done = (gui.completedLevelUI = Make.Object("CompletedPanel", ui)).transform;

@@ -154,7 +154,7 @@ public static partial class Scenes
     static GameObject Flyer(string name, Transform parent, float x, float y)
     {
         GameObject go = EnemyObject(name, parent, x, y, 0.8f, 0.6f, 0f);
-        EnemyScript<FlyingEnemy>(go, 3f, 10f, ("normalSpeed", 2f), ("chasingSpeedMultiply", 1.5f));
+        EnemyScript<FlyingEnemy>(go, 6.5f, 10f, ("normalSpeed", 2f), ("chasingSpeedMultiply", 1.5f));
         if (parent == null)
         {
             SquareFinder(go, 0f, 0f, 6f, 6f);
@@ -189,13 +189,21 @@ public static partial class Scenes
         Physics2D.IgnoreLayerCollision(Layers.Player, Layers.Trap);
         Transform root = Make.Object("Traps", level).transform;
 
-        // A saw running on its rail over the floor of the second room.
+        // A saw running on its rail over the floor of the second room, and a laser that starts with it.
         Transform rail = Make.Object("SawRail", root, 33f, 1.5f).transform;
         GameObject saw = TrapObject("MovingSaw", root, 33f, 1.5f, 0.45f);
-        Make.Add<MovingSaw>(saw, ("axis", MoveAxis.HORIZONTAL), ("collisionLayer", Layers.Mask(Layers.Ground)),
+        MovingSaw movingSaw = Make.Add<MovingSaw>(saw, ("axis", MoveAxis.HORIZONTAL), ("collisionLayer", Layers.Mask(Layers.Ground)),
             ("leftEdgeObject", TrapSprite("LeftEdge", rail, 0.2f)), ("rightEdgeObject", TrapSprite("RightEdge", rail, 0.2f)),
             ("material", new Material()), ("rail", rail.gameObject.AddComponent<LineRenderer>()), ("leftEdge", -1.5f), ("rightEdge", 1.5f),
             ("moveSpeed", 2f), ("activeCondition", ActiveCondition.DistanceToPlayer), ("distanceToActive", 12f), ("resetWhenPlayerDie", true));
+
+        // One running up and down by the first room's left wall, whatever the hero does.
+        rail = Make.Object("VerticalSawRail", root, 1.5f, 6f).transform;
+        saw = TrapObject("VerticalSaw", root, 1.5f, 6f, 0.45f);
+        Make.Add<MovingSaw>(saw, ("axis", MoveAxis.VERTICAL), ("collisionLayer", Layers.Mask(Layers.Ground)),
+            ("leftEdgeObject", TrapSprite("LowEdge", rail, 0.2f)), ("rightEdgeObject", TrapSprite("HighEdge", rail, 0.2f)),
+            ("material", new Material()), ("rail", rail.gameObject.AddComponent<LineRenderer>()), ("leftEdge", -2f), ("rightEdge", 2f),
+            ("moveSpeed", 1.5f), ("moveAnyway", true));
 
         GameObject rotating = Make.Object("RotatingSaw", root, 4.5f, 8.5f);
         GameObject arm = Make.Object("Arm", rotating.transform);
@@ -233,7 +241,7 @@ public static partial class Scenes
             ("laserCollider2D", Make.Add<EdgeCollider2D>(laser, ("isTrigger", true))), ("leftEdgeObject", TrapSprite("LeftEdge", laserRail, 0.2f)),
             ("rightEdgeObject", TrapSprite("RightEdge", laserRail, 0.2f)), ("fireParticle", Make.Object("Fire", laser.transform).transform),
             ("laserRayRenderer", laser.AddComponent<LineRenderer>()), ("railRenderer", laserRail.gameObject.AddComponent<LineRenderer>()),
-            ("activeCondition", ActiveCondition.DistanceToPlayer), ("distanceToActive", 8f), ("resetWhenPlayerDie", true));
+            ("activeCondition", ActiveCondition.AnotherActive), ("anotherTrap", movingSaw), ("resetWhenPlayerDie", true));
 
         // A flame jet in the floor under the moving platform's start, firing upwards.
         GameObject jet = Make.Object("TriggerTrap", root, 25.5f, 1f);

@@ -29,7 +29,6 @@ public class AdsTests
         OnlineTests.Fresh();
         SavedData.tutorial = true;
         SavedData.realTotalRespawn = 49;
-        HomeManager.fromIntro = true;
         TestGame.Do("scene " + SceneName.HOME);
         TestGame.Seconds(1.6f);
         Assert.False(AdsService.banner.IsOnScreen);
@@ -69,6 +68,11 @@ public class AdsTests
         }));
         Assert.Equal(SceneName.HOME, UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
         Assert.False(AdsService.banner.IsOnScreen);
+        // The start screen built again keeps the first services: an interstitial still calls back.
+        int closed = 0;
+        AdsService.Instance.ShowCBInterstial(() => closed++);
+        TestGame.Frames(2);
+        Assert.Equal(1, closed);
         Assert.Empty(Engine.Errors);
     }
 

@@ -90,6 +90,9 @@ public class BossTests
         Assert.True(Find("ExitDoor").GetComponent<Collider2D>().enabled);
         WalkTo(84f);
         Assert.True(Find("TapToEnterLabel").activeInHierarchy);
+        Tap(Find("FinalDoor").transform.position + new Vector3(0f, 3f, 0f));
+        TestGame.Seconds(1);
+        Assert.Equal(LevelState.PLAYING, LevelStates.State);
         Tap(Find("FinalDoor").transform.position);
         TestGame.Seconds(3);
         Assert.Equal(LevelState.COMPLETED, LevelStates.State);
@@ -101,6 +104,55 @@ public class BossTests
         TestGame.Seconds(4);
         Assert.Equal(SceneName.INTRO, SceneManager.GetActiveScene().name);
         Assert.Equal(1, SavedData.countCompletion);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void ReplayAfterTheMainBossBuildsTheFinalLevelAgain()
+    {
+        Start();
+        KillSideBosses();
+        WalkTo(56f);
+        Tap(Find("Gate1").transform.position);
+        TestGame.Seconds(3);
+        Fight(bosses[3]);
+        TestGame.Seconds(3);
+        Transform brick = Find("Brick0").transform;
+        Vector3 place = new Vector3(79.5f, 1.5f, 0f);
+        Assert.True(brick.position.y < 0f);
+        TestGame.Do("click PauseButton");
+        TestGame.Do("click ReplayButton");
+        TestGame.Seconds(5);
+        Assert.Equal(LevelState.PLAYING, LevelStates.State);
+        Assert.False(Find("FinalWall").GetComponent<FinalWall>().breaked);
+        Assert.Equal(place, brick.position);
+        foreach (string closed in new[] { "Gate1", "Gate2", "FinalDoor", "ExitDoor" })
+        {
+            Assert.False(Find(closed).GetComponent<Collider2D>().enabled, closed);
+        }
+        Assert.Equal(Color.clear, Find("ActiveSymbol1").GetComponent<SpriteRenderer>().color);
+        Assert.Equal(EnemyState.INACTIVE, bosses[3].GetState());
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void GateAndDoorRefuseTapsUntilTheirTime()
+    {
+        Start();
+        Hero.position = new Vector3(56f, 1.5f, 0f);
+        TestGame.Seconds(1);
+        Assert.False(Find("Gate1").GetComponent<FinalLevelGate>().text.activeSelf);
+        Tap(Find("Gate1").transform.position);
+        TestGame.Seconds(2);
+        Assert.True(Hero.position.x < 60f);
+
+        Hero.position = new Vector3(84f, 1.5f, 0f);
+        TestGame.Seconds(1);
+        Assert.False(Find("FinalDoor").GetComponent<FinalDoor>().text.activeSelf);
+        Tap(Find("FinalDoor").transform.position);
+        TestGame.Seconds(2);
+        Assert.Equal(LevelState.PLAYING, LevelStates.State);
+        Assert.Equal(0, SavedData.countCompletion);
         Assert.Empty(Engine.Errors);
     }
 }

@@ -11,26 +11,34 @@ public class EnemyTests
 
     void Log(string s) { output.WriteLine(s); }
 
-    [Fact]
-    public void Probe()
+    static GameObject Only(string name)
+    {
+        Transform enemies = GameObject.Find("Content").transform.Find("Enemies");
+        foreach (Transform t in enemies) if (t.name != name) UnityEngine.Object.Destroy(t.gameObject);
+        UnityEngine.Object.Destroy(GameObject.Find("Traps"));
+        return enemies.Find(name).gameObject;
+    }
+
+    [Theory]
+    [InlineData("PaintingEnemy", 33f)]
+    [InlineData("FlyingFireEnemy", 33f)]
+    [InlineData("NotMovingFireEnemy", 34f)]
+    [InlineData("FlowerTurret", 34f)]
+    [InlineData("WalkingFireEnemy", 26f)]
+    [InlineData("FlyingEnemy", 14f)]
+    public void Probe(string name, float x)
     {
         TestGame.Start("Level1_01_build");
         TestGame.Frames(60);
+        var en = Only(name).GetComponent<EnemyMain>();
         var hero = CharacterManager.Instance;
-        hero.transform.position = new Vector3(26f, 1.5f, 0f);
-        TestGame.Frames(2); var sp = GameObject.Find("SpawnerEnemy").GetComponent<EnemyMain>();
-        var hp = sp.GetComponent<EnemyHealth>();
-        var bar = GameObject.Find("PlayingPanel").transform.Find("EnemyHealthBar/EnemyHealthValue").GetComponent<UISprite>();
-        EVENT.OnEnemyHPChanged += (t, c) => Log("  hpbar " + c + "/" + t);
-        EVENT.OnActiveFlashBang += () => Log("  flashbang");
-        EVENT.OnActiveShakingCamera += (a, b) => Log("  shake " + a);
-        for (int i = 0; i < 40; i++)
+        hero.transform.position = new Vector3(x, 1.5f, 0f);
+        EVENT.OnCharacterHPChanged += (a, b) => Log("  heroHP " + a + "/" + b);
+        for (int i = 0; i < 24; i++)
         {
             TestGame.Frames(15);
-            if (i == 20) { TestGame.Do("axis Fire1 1"); }
-            if (i >= 20 && sp.gameObject.activeSelf) sp.transform.position = new Vector3(29f, 1.6f, 0f);
-            Log("t" + i + " hero " + hero.transform.position + " sp " + sp.GetState() + " " + sp.transform.position + " hp " + hp.GetCurrentHP() + "/" + hp.GetDefaultHP() + " active " + sp.gameObject.activeSelf
-              + " bar " + bar.gameObject.activeInHierarchy + " " + bar.fillAmount + " mobs " + string.Join(",", UnityEngine.Object.FindObjectsOfType<FlyingEnemy>().Select(d => d.name + d.GetState() + d.transform.position)));
+            Log("t" + i + " hero " + hero.transform.position + " " + en.GetState() + " " + en.transform.position + " sc " + en.transform.localScale.x + " active " + en.gameObject.activeSelf
+              + " P " + string.Join(",", UnityEngine.Object.FindObjectsOfType<Rigidbody2D>().Where(r => r.gameObject.layer == Layers.EnemyProjectile).Select(d => d.name + d.transform.position)));
         }
         foreach (var e in Engine.Errors) Log(e.ToString());
     }

@@ -163,7 +163,7 @@ public class HeroTests
         Assert.Empty(Engine.Errors);
 
         // A weapon id the collection lacks falls back to the default one.
-        Play("weapon_9");
+        Play("weapon_99");
         TestGame.Do("press FireButton");
         TestGame.Seconds(0.4f);
         Assert.Equal("weapon_1", SavedData.currentProjectile);

@@ -75,7 +75,6 @@ public class OnlineTests
         OtherPlayer(Phone, "Me", 2, 30f);
         GameSparksController.Reset();
         TestGame.Frames(2);
-        HomeManager.fromIntro = true;
         TestGame.Do("scene " + SceneName.HOME);
         TestGame.Seconds(1.6f);
 

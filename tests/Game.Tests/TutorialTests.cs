@@ -1,29 +1,79 @@
 using System;
-using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
-using Xunit.Abstractions;
 
 public class TutorialTests
 {
-    readonly ITestOutputHelper output;
-    public TutorialTests(ITestOutputHelper output) { this.output = output; }
+    static Transform Hero => CharacterManager.Instance.transform;
+    static bool Shown(string hint) => GameObject.Find(hint) != null;
+
+    // Walks right until the hero reaches x (or the scene ends), jumping where asked.
+    static void WalkTo(float x, float jumpFrom = float.MaxValue)
+    {
+        for (int i = 0; i < 600 && SceneManager.GetActiveScene().name == SceneName.TUTORIAL && Hero.position.x < x; i++)
+        {
+            Input.SetAxis("Horizontal", 1f);
+            Input.SetAxis("Jump", Hero.position.x >= jumpFrom && Hero.position.y < 1.6f ? 1f : 0f);
+            TestGame.Frames(1);
+        }
+        Input.SetAxis("Horizontal", 0f);
+        Input.SetAxis("Jump", 0f);
+    }
 
     [Fact]
-    public void Scratch()
+    public void HintsFollowTheHeroAndTheDoorFinishesTheTutorial()
+    {
+        TestGame.Start(SceneName.INTRO);
+        TestGame.Seconds(4.2f);
+        TestGame.Do("click TapToStartButton");
+        TestGame.Seconds(2);
+        Assert.Equal(SceneName.TUTORIAL, SceneManager.GetActiveScene().name);
+        TestGame.Seconds(2);
+
+        WalkTo(6f);
+        Assert.True(Shown("GoRightArrow"));
+        WalkTo(9.5f);
+        Assert.False(Shown("GoRightArrow"));
+        Assert.Equal("1", GameObject.Find("TotalCoinLabel").GetComponent<UILabel>().text);
+        WalkTo(10f);
+        Assert.True(Shown("JumpWidget"));
+        WalkTo(13.5f, 10.5f);
+        Assert.False(Shown("JumpWidget"));
+        WalkTo(18f, 14.5f);
+        TestGame.Seconds(1);
+        Assert.Equal("1/1", GameObject.Find("KeyNumberLabel").GetComponent<UILabel>().text);
+        Assert.True(Shown("KeyWidget"));
+
+        WalkTo(40f);
+        TestGame.Seconds(3);
+        Assert.Equal(SceneName.HOME, SceneManager.GetActiveScene().name);
+        Assert.True(SavedData.tutorial);
+        Assert.Equal(100, SavedData.totalCoin);
+
+        TestGame.Do("scene " + SceneName.INTRO);
+        TestGame.Seconds(4.2f);
+        TestGame.Do("click TapToStartButton");
+        TestGame.Seconds(2);
+        Assert.Equal(SceneName.HOME, SceneManager.GetActiveScene().name);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void TheDoorStaysShutUntilTheKeyIsTaken()
     {
         TestGame.Start(SceneName.TUTORIAL);
         TestGame.Seconds(3);
-        var hero = CharacterManager.Instance.transform;
-        string[] hints = { "JumpWidget", "DoubleJumpWidget", "WallJumpWidget", "JumpDownWidget", "AttackWidget", "KeyWidget", "GoRightArrow", "GoUpArrow", "GoDownArrow" };
-        Input.SetAxis("Horizontal", 1f);
-        for (int i = 0; i < 120; i++)
-        {
-            Input.SetAxis("Jump", hero.position.x > 10.5f && hero.position.x < 11.2f || i > 70 && i < 74 ? 1f : 0f); if (i == 60) Input.SetAxis("Horizontal", -1f);
-            TestGame.Seconds(0.1f);
-            output.WriteLine($"t {Time.time:F1} {hero.position} {LevelStates.State} hints {string.Join(",", hints.Where(h => GameObject.Find(h) != null))} keys {GameObject.Find("KeyNumberLabel")?.GetComponent<UILabel>().text} coins {GameObject.Find("TotalCoinLabel")?.GetComponent<UILabel>().text} scene {SceneManager.GetActiveScene().name}");
-        }
-        foreach (var e in Engine.Errors) output.WriteLine(e.ToString());
+        Hero.position = new Vector3(26f, 1.5f, 0f);
+        TestGame.Seconds(0.5f);
+        WalkTo(31.5f);
+        Assert.True(Shown("AttackWidget"));
+        WalkTo(38.5f);
+        TestGame.Seconds(1);
+        Assert.False(Shown("AttackWidget"));
+        Assert.Equal(LevelState.PLAYING, LevelStates.State);
+        Assert.Equal("0/1", GameObject.Find("KeyNumberLabel").GetComponent<UILabel>().text);
+        Assert.False(SavedData.tutorial);
+        Assert.Empty(Engine.Errors);
     }
 }
