@@ -51,6 +51,9 @@ public static class Program
             case "release":
                 Tap(arg, "OnPress", false);
                 break;
+            case "tap":
+                TapWorld(arg);
+                break;
             case "type":
                 Type(arg, words.Length > 2 ? words[2] : "");
                 break;
@@ -100,6 +103,19 @@ public static class Program
         if (go != null)
         {
             go.SendMessage(message, value, SendMessageOptions.DontRequireReceiver);
+        }
+    }
+
+    // A finger on the named object in the game world, seen through the main camera.
+    static void TapWorld(string name)
+    {
+        GameObject go = Find(name);
+        if (go != null)
+        {
+            Input.SetMousePosition(Camera.main.WorldToScreenPoint(go.transform.position));
+            Input.SetMouse(0, true);
+            Engine.Step();
+            Input.SetMouse(0, false);
         }
     }
 

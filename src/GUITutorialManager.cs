@@ -6,6 +6,7 @@ using UnityEngine.SceneManagement;
 public class GUITutorialManager : NB_Singleton<GUITutorialManager> {
 
 	Camera _camera;
+	int _levelCoin;
 
 	[Header("Playing UI")]
 	[Space(10)]
@@ -100,7 +101,8 @@ public class GUITutorialManager : NB_Singleton<GUITutorialManager> {
 
 	void EVENT_OnTakingCoin(int quantity)
 	{
-		totalCoinLabel.text = (SavedData.totalCoin + quantity).ToString ();
+		_levelCoin += quantity;
+		totalCoinLabel.text = (SavedData.totalCoin + _levelCoin).ToString ();
         NB_Singleton<SFXManager>.Instance.PlayCoinSFXClip();
 	}
 

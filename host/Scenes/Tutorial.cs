@@ -41,7 +41,7 @@ public static partial class Scenes
         Solid("LeftWall", map, 0f, 5f, 2f, 10f);
         Solid("RightWall", map, 40f, 5f, 2f, 10f);
         Solid("Block", map, 12f, 1.5f, 1f, 1f);
-        Solid("Ledge", map, 18f, 3.5f, 3f, 1f);
+        Solid("Ledge", map, 18f, 2.85f, 3f, 0.5f);
         Solid("Pillar", map, 24f, 6.5f, 1f, 5f);
         OneWayPlatform(map, 28f, 4f, 3f);
 
@@ -53,12 +53,12 @@ public static partial class Scenes
         Zone<JumpDownTutorial>("JumpDownZone", map, 28f, 5f, 3f, 1.5f);
         Zone<ArrowTutorial>("GoDownArrowTrigger", map, 28f, 2f, 3f, 2f);
         Zone<AttackTutorial>("AttackZone", map, 31.5f, 2f, 2f, 2f);
-        Zone<KeyTutorial>("KeyZone", map, 18f, 5f, 3f, 2f);
+        Zone<KeyTutorial>("KeyZone", map, 18f, 4f, 3f, 1.5f);
         Coin(map, 8f, 1.5f, false);
         Coin(map, 26f, 1.5f, false);
 
         ObjectGenerator generator = Make.Add<ObjectGenerator>(Make.Object("ObjectGenerator", root), ("_key", KeyPrefab()), ("_numberOfKeys", 1));
-        Positions(map, Tag.KEY_POSITION, new Vector2(18.5f, 4.5f));
+        Positions(map, Tag.KEY_POSITION, new Vector2(18.5f, 3.5f));
         Positions(map, Tag.ENTER_DOOR_POSITION, new Vector2(3f, 2f));
         Positions(map, Tag.EXIT_DOOR_POSITION, new Vector2(37f, 2f));
         GameObject exitDoor = LevelProp("ExitTutorialDoor", root, 37f, 2f, 1f, 2f, 0, Tag.EXIT_DOOR);

@@ -64,12 +64,14 @@ public class TutorialTests
     {
         TestGame.Start(SceneName.TUTORIAL);
         TestGame.Seconds(3);
-        Hero.position = new Vector3(26f, 1.5f, 0f);
-        TestGame.Seconds(0.5f);
+        WalkTo(10.4f);
+        TestGame.Do("press JumpButton");
         WalkTo(31.5f);
+        TestGame.Do("release JumpButton");
         Assert.True(Shown("AttackWidget"));
         WalkTo(38.5f);
         TestGame.Seconds(1);
+        Assert.Equal("2", GameObject.Find("TotalCoinLabel").GetComponent<UILabel>().text);
         Assert.False(Shown("AttackWidget"));
         Assert.Equal(LevelState.PLAYING, LevelStates.State);
         Assert.Equal("0/1", GameObject.Find("KeyNumberLabel").GetComponent<UILabel>().text);
