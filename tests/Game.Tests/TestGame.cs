@@ -25,6 +25,8 @@ public static class TestGame
         Engine.Step();
         Engine.Reset();
         RestoreStatics();
+        // Key spots, enemies and rooms draw from Random: the same draws each run.
+        UnityEngine.Random.InitState(7);
         string folder = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
         Engine.DataPath = folder;
         Scenes.RegisterAll();
