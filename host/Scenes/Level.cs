@@ -9,12 +9,7 @@ public static partial class Scenes
     {
         Transform root = Make.Object(levelID).transform;
         ObjectGenerator generator = LevelBase(root, levelID);
-        Transform map = Make.Object("Map", root).transform;
-        Area(map, 10f, 5f, 20f, 10f);
-        Area(map, 30f, 5f, 20f, 10f);
-        Solid("Floor", map, 20f, 0f, 40f, 2f);
-        Solid("LeftWall", map, 0f, 5f, 2f, 10f);
-        Solid("RightWall", map, 40f, 5f, 2f, 10f);
+        Transform map = TwoRooms(root);
         Solid("Pillar", map, 8.5f, 2.5f, 1f, 3f);
         OneWayPlatform(map, 14f, 3.35f, 4f);
         MovingPlatform(map, 24f, 3f, 30f, 3f);
@@ -46,6 +41,18 @@ public static partial class Scenes
         Transform content = Make.Object("Content", root).transform;
         Enemies(content);
         Traps(content);
+    }
+
+    // Two camera areas side by side (x 0..20 and 20..40) on one floor, between two walls.
+    static Transform TwoRooms(Transform root)
+    {
+        Transform map = Make.Object("Map", root).transform;
+        Area(map, 10f, 5f, 20f, 10f);
+        Area(map, 30f, 5f, 20f, 10f);
+        Solid("Floor", map, 20f, 0f, 40f, 2f);
+        Solid("LeftWall", map, 0f, 5f, 2f, 10f);
+        Solid("RightWall", map, 40f, 5f, 2f, 10f);
+        return map;
     }
 
     static GameObject Solid(string name, Transform parent, float x, float y, float w, float h, int layer = Layers.Ground)

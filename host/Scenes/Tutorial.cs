@@ -34,12 +34,7 @@ public static partial class Scenes
         hud.goUpArrow = Hint("GoUpArrow", ui, "^");
         hud.goDownArrow = Hint("GoDownArrow", ui, "v");
 
-        Transform map = Make.Object("Map", root).transform;
-        Area(map, 10f, 5f, 20f, 10f);
-        Area(map, 30f, 5f, 20f, 10f);
-        Solid("Floor", map, 20f, 0f, 40f, 2f);
-        Solid("LeftWall", map, 0f, 5f, 2f, 10f);
-        Solid("RightWall", map, 40f, 5f, 2f, 10f);
+        Transform map = TwoRooms(root);
         Solid("Block", map, 12f, 1.5f, 1f, 1f);
         Solid("Ledge", map, 18f, 2.85f, 3f, 0.5f);
         Solid("Pillar", map, 24f, 6.5f, 1f, 5f);

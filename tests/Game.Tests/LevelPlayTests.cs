@@ -198,16 +198,20 @@ public class LevelPlayTests
     {
         Play();
         Vector3 door = GameObject.Find("NextLevelDoor").transform.position;
-        Touch(door);
-        TestGame.Seconds(0.3f);
-        Assert.Equal(LevelState.PLAYING, LevelStates.State);
-        foreach (Key key in Object.FindObjectsOfType<Key>())
+        void KeysThenDoor()
         {
-            Touch(key.transform.position);
+            foreach (Key key in Object.FindObjectsOfType<Key>())
+            {
+                Touch(key.transform.position);
+            }
+            Touch(door);
+            TestGame.Seconds(0.3f);
+            Assert.Equal(LevelState.COMPLETED, LevelStates.State);
         }
         Touch(door);
         TestGame.Seconds(0.3f);
-        Assert.Equal(LevelState.COMPLETED, LevelStates.State);
+        Assert.Equal(LevelState.PLAYING, LevelStates.State);
+        KeysThenDoor();
         Assert.Equal(1, SavedData.countCompletion);
 
         // Replayed, the level can be finished through the same door again.
@@ -215,13 +219,7 @@ public class LevelPlayTests
         TestGame.Do("click CompletedReplayButton");
         TestGame.Seconds(1.2f);
         Assert.Equal(LevelState.PLAYING, LevelStates.State);
-        foreach (Key key in Object.FindObjectsOfType<Key>())
-        {
-            Touch(key.transform.position);
-        }
-        Touch(door);
-        TestGame.Seconds(0.3f);
-        Assert.Equal(LevelState.COMPLETED, LevelStates.State);
+        KeysThenDoor();
         Assert.Equal(2, SavedData.countCompletion);
         Assert.Empty(Engine.Errors);
     }
