@@ -30,8 +30,8 @@ public static partial class Scenes
 
         GameObject painting = EnemyObject("PaintingEnemy", root, 33f, 7f, 1f, 1.2f, 0f);
         SquareFinder(painting, 0f, -3f, 3f, 4f);
-        Sprite[] paintings = { ContentSprite(1f, 1.2f), ContentSprite(1f, 1.2f), ContentSprite(1f, 1.2f) };
-        EnemyScript<PaintingEnemy>(painting, 0f, 8f, ("normalPaintings", paintings), ("realPainting", ContentSprite(1f, 1.2f)));
+        Sprite[] paintings = { LevelSprite(1f, 1.2f), LevelSprite(1f, 1.2f), LevelSprite(1f, 1.2f) };
+        EnemyScript<PaintingEnemy>(painting, 0f, 8f, ("normalPaintings", paintings), ("realPainting", LevelSprite(1f, 1.2f)));
         EnemyLife(painting, 2f, 1);
 
         GameObject gunner = EnemyObject("WalkingFireEnemy", root, 29.5f, 1.4f, 0.8f, 0.8f, 1f);
@@ -53,7 +53,7 @@ public static partial class Scenes
         GameObject flowerTurret = Turret("FlowerTurret", root, 38.5f, 8.5f, "flower");
         EnemyLife(flowerTurret, 2f, 1);
         GameObject mount = Make.Object("FlowerTurretMount", root, 39f, 8.5f);
-        Make.Add<SpriteRenderer>(mount, ("sprite", ContentSprite(0.3f, 1f)));
+        Make.Add<SpriteRenderer>(mount, ("sprite", LevelSprite(0.3f, 1f)));
         Make.Add<EnemyRelatedObject>(flowerTurret, ("relatedObjects", new[] { mount }));
 
         GameObject spawner = EnemyObject("SpawnerEnemy", root, 28f, 8.5f, 1.2f, 1f, 0f);
@@ -101,7 +101,7 @@ public static partial class Scenes
         Make.Add<Rigidbody2D>(go, ("gravityScale", 0f));
         Make.Add<CircleCollider2D>(go, ("radius", radius));
         GameObject render = Make.Object("Render", go.transform);
-        Make.Add<SpriteRenderer>(render, ("sprite", ContentSprite(radius * 2f, radius * 2f)));
+        Make.Add<SpriteRenderer>(render, ("sprite", LevelSprite(radius * 2f, radius * 2f)));
         Make.Add<T>(go, ("renderObject", render), ("speed", speed), ("explosionEffectId", EXPLOSION_FX),
             ("startClip", ContentClip(id + "_start")), ("endClip", ContentClip(id + "_end")));
         return go;
@@ -114,7 +114,7 @@ public static partial class Scenes
         GameObject body = Make.Object("Body", go.transform);
         go.layer = body.layer = Layers.Enemy;
         Make.Add<Rigidbody2D>(go, ("gravityScale", gravity));
-        Make.Add<SpriteRenderer>(body, ("sprite", ContentSprite(w, h)));
+        Make.Add<SpriteRenderer>(body, ("sprite", LevelSprite(w, h)));
         Make.Add<BoxCollider2D>(body, ("size", new Vector2(w, h)));
         body.AddComponent<Animator>();
         Make.Object("AheadPoint", go.transform);
@@ -224,9 +224,9 @@ public static partial class Scenes
 
         // A spike ball bouncing in its cage high in the second room.
         Transform cage = Make.Object("SpikeCage", root, 23f, 5f).transform;
-        TrapSolid("CageFloor", cage, 0f, 0f, 3.4f, 0.3f);
-        TrapSolid("CageLeft", cage, -1.7f, 1.5f, 0.3f, 3f);
-        TrapSolid("CageRight", cage, 1.7f, 1.5f, 0.3f, 3f);
+        Solid("CageFloor", cage, 0f, 0f, 3.4f, 0.3f);
+        Solid("CageLeft", cage, -1.7f, 1.5f, 0.3f, 3f);
+        Solid("CageRight", cage, 1.7f, 1.5f, 0.3f, 3f);
         GameObject ball = TrapObject("SpikeBall", root, 23f, 6f, 0.35f);
         Make.Add<Rigidbody2D>(ball);
         Make.Set(ball.GetComponent<CircleCollider2D>(), "isTrigger", false);
@@ -250,11 +250,11 @@ public static partial class Scenes
         Make.Add<EdgeCollider2D>(jet, ("points", new[] { Vector2.zero, new Vector2(0f, 3f) }), ("isTrigger", true)).enabled = false;
         Make.Add<TriggerTrap>(jet, ("direction", TriggerDirection.VERTICAL), ("triggerRange", 3f), ("characterLayer", Layers.Mask(Layers.Player)),
             ("fireEffect", Make.Object("Fire", jet.transform).AddComponent<ParticleSystem>()),
-            ("inactiveSprite", ContentSprite(0.4f, 0.2f)), ("activeSprite", ContentSprite(0.4f, 0.2f)));
+            ("inactiveSprite", LevelSprite(0.4f, 0.2f)), ("activeSprite", LevelSprite(0.4f, 0.2f)));
 
         // A steel lid above the moving platform's end that slams shut when the hero rides under it; culled
         // with its room, so it opens again when he comes back.
-        GameObject door = TrapSolid("SteelDoor", root, 28.5f, 6.2f, 5f, 0.3f);
+        GameObject door = Solid("SteelDoor", root, 28.5f, 6.2f, 5f, 0.3f);
         door.AddComponent<Trap>();
         GameObject doorTrigger = Make.Object("SteelDoorTrigger", door.transform, 0f, -2f);
         Make.Add<BoxCollider2D>(doorTrigger, ("size", new Vector2(2f, 1f)), ("isTrigger", true));
@@ -266,24 +266,15 @@ public static partial class Scenes
     {
         GameObject go = Make.Object(name, parent, x, y);
         go.layer = Layers.Trap;
-        Make.Add<SpriteRenderer>(go, ("sprite", ContentSprite(radius * 2f, radius * 2f)));
+        Make.Add<SpriteRenderer>(go, ("sprite", LevelSprite(radius * 2f, radius * 2f)));
         Make.Add<CircleCollider2D>(go, ("radius", radius), ("isTrigger", true));
-        return go;
-    }
-
-    static GameObject TrapSolid(string name, Transform parent, float x, float y, float w, float h)
-    {
-        GameObject go = Make.Object(name, parent, x, y);
-        go.layer = Layers.Ground;
-        Make.Add<SpriteRenderer>(go, ("sprite", ContentSprite(w, h)));
-        Make.Add<BoxCollider2D>(go, ("size", new Vector2(w, h)));
         return go;
     }
 
     static Transform TrapSprite(string name, Transform parent, float size)
     {
         GameObject go = Make.Object(name, parent);
-        Make.Add<SpriteRenderer>(go, ("sprite", ContentSprite(size, size)));
+        Make.Add<SpriteRenderer>(go, ("sprite", LevelSprite(size, size)));
         return go.transform;
     }
 
@@ -296,11 +287,6 @@ public static partial class Scenes
             Make.Object("Point" + i / 2, path, xy[i], xy[i + 1]);
         }
         return path;
-    }
-
-    static Sprite ContentSprite(float w, float h)
-    {
-        return Sprite.Create(new Texture2D((int)(w * 100), (int)(h * 100)), new Rect(0, 0, w * 100, h * 100), new Vector2(.5f, .5f), 100);
     }
 
     static AudioClip ContentClip(string name)

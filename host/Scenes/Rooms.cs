@@ -69,7 +69,7 @@ public static partial class Scenes
         Transform t = room.transform;
         GameObject boundary = Make.Object("Boundary", t);
         boundary.tag = Tag.AREA_BOUNDAY;
-        Make.Add<SpriteRenderer>(boundary, ("sprite", RoomSprite(w, h)));
+        Make.Add<SpriteRenderer>(boundary, ("sprite", LevelSprite(w, h)));
         Make.Add<BoxCollider2D>(boundary, ("size", new Vector2(w, h)), ("isTrigger", true));
         boundary.AddComponent<Boundary>();
         AreaController area = Make.Add<AreaController>(room, ("boundary", boundary.GetComponent<BoxCollider2D>()));
@@ -88,7 +88,7 @@ public static partial class Scenes
                 if (at - Doorway / 2f > from)
                 {
                     float mid = (from + at - Doorway / 2f) / 2f, size = at - Doorway / 2f - from;
-                    RoomWall("Wall", t, vertical ? edge + inward : mid, vertical ? mid : edge + inward, vertical ? 1f : size, vertical ? size : 1f);
+                    Solid("Wall", t, vertical ? edge + inward : mid, vertical ? mid : edge + inward, vertical ? 1f : size, vertical ? size : 1f);
                 }
                 from = at + Doorway / 2f;
                 if (at < length / 2f)
@@ -96,7 +96,7 @@ public static partial class Scenes
                     GameObject joint = Make.Object("Joint_" + side, t, vertical ? edge : at, vertical ? at : edge);
                     GameObject open = Make.Object("Open", joint.transform);
                     open.SetActive(false);
-                    GameObject block = RoomWall("Block", joint.transform, vertical ? inward : 0f, vertical ? 0f : inward, vertical ? 1f : Doorway, vertical ? Doorway : 1f);
+                    GameObject block = Solid("Block", joint.transform, vertical ? inward : 0f, vertical ? 0f : inward, vertical ? 1f : Doorway, vertical ? Doorway : 1f);
                     area.joints.Add(Make.Add<AreaJointController>(joint, ("_open", open), ("_block", block), ("direction", side)));
                 }
             }
@@ -105,22 +105,8 @@ public static partial class Scenes
         {
             GameObject door = Make.Object("EnterDoor", t, -w / 2f + 4f, -h / 2f + 2f);
             door.tag = Tag.ENTER_DOOR;
-            Make.Add<SpriteRenderer>(door, ("sprite", RoomSprite(1.5f, 2f)));
+            Make.Add<SpriteRenderer>(door, ("sprite", LevelSprite(1.5f, 2f)));
         }
         return room;
-    }
-
-    static GameObject RoomWall(string name, Transform parent, float x, float y, float w, float h)
-    {
-        GameObject go = Make.Object(name, parent, x, y);
-        go.layer = Layers.Ground;
-        Make.Add<SpriteRenderer>(go, ("sprite", RoomSprite(w, h)));
-        Make.Add<BoxCollider2D>(go, ("size", new Vector2(w, h)));
-        return go;
-    }
-
-    static Sprite RoomSprite(float w, float h)
-    {
-        return Sprite.Create(new Texture2D((int)(w * 100), (int)(h * 100)), new Rect(0, 0, w * 100, h * 100), new Vector2(.5f, .5f), 100);
     }
 }
