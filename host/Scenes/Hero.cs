@@ -48,7 +48,8 @@ public static partial class Scenes
         Physics2D.IgnoreLayerCollision(Layers.Player, Layers.Projectile);
         GameObject hero = LevelProp("Player", parent, x, y, 0.6f, 1f, Layers.Player, Tag.PLAYER);
         Make.Add<Rigidbody2D>(hero);
-        Make.Add<BoxCollider2D>(hero, ("size", new Vector2(0.5f, 1f)));
+        PhysicsMaterial2D noFriction = new PhysicsMaterial2D("NoFriction") { friction = 0f };
+        Make.Add<BoxCollider2D>(hero, ("size", new Vector2(0.5f, 1f)), ("sharedMaterial", noFriction));
         Make.Add<CircleCollider2D>(hero, ("offset", new Vector2(0f, -0.3f)), ("radius", 0.2f));
         hero.AddComponent<Animator>();
         Transform t = hero.transform;
@@ -59,7 +60,7 @@ public static partial class Scenes
         CharacterManager manager = Make.Add<CharacterManager>(hero, ("jumpPoint", jumpPoint), ("spawnFxId", "character_spawn"), ("deadFxId", "character_dead"));
         Make.Add<CharacterCollision>(hero,
             ("_groundBoxSizeOnGroud", new Vector2(0.4f, 0.1f)), ("_groundBoxSizeOnAir", new Vector2(0.4f, 0.04f)),
-            ("noFriction", new PhysicsMaterial2D("NoFriction") { friction = 0f }), ("friction", new PhysicsMaterial2D("Friction") { friction = 1f }),
+            ("noFriction", noFriction), ("friction", new PhysicsMaterial2D("Friction") { friction = 1f }),
             ("groundLayer", Layers.Mask(Layers.Ground)), ("movingPlatformLayer", Layers.Mask(Layers.MovingPlatform)),
             ("wallLayer", Layers.Mask(Layers.Ground)), ("keyLayer", Layers.Mask(Layers.Item)),
             ("oneSidePlatformLayer", Layers.Mask(Layers.OneWay)), ("enemyOrTrapLayer", Layers.Mask(Layers.Enemy, Layers.Trap)),
@@ -77,7 +78,7 @@ public static partial class Scenes
         jump.dissableScripts = new MonoBehaviour[] { duck };
         duck.dissableScripts = new MonoBehaviour[] { walk };
         slide.dissableScripts = new MonoBehaviour[] { walk };
-        wallJump.dissableScripts = new MonoBehaviour[] { walk, jump };
+        wallJump.dissableScripts = new MonoBehaviour[] { walk, jump, duck, slide };
         manager.disableScripOnHit = new MonoBehaviour[] { walk, jump, duck, slide, wallJump };
         return hero;
     }
@@ -102,6 +103,16 @@ public static partial class Scenes
         cam.tag = "MainCamera";
         cam.AddComponent<Camera>();
         Make.Add<CameraFollow>(cam, ("offset", new Vector2(0f, 1f)));
+        // The parallax background under the camera: each layer's texture scrolls as the camera moves, the far one slower.
+        GameObject background = Make.Object("Background", cam.transform);
+        BackgroundLayer[] layers = { new BackgroundLayer { xOffset = 0.005f, yOffset = 0.01f }, new BackgroundLayer { xOffset = 0.01f, yOffset = 0.02f } };
+        for (int i = 0; i < layers.Length; i++)
+        {
+            SpriteRenderer layer = LevelProp("BackgroundLayer" + i, background.transform, 0f, 0f, 18f, 10f).GetComponent<SpriteRenderer>();
+            layers[i].layer = layer.transform;
+            layers[i].material = layer.material;
+        }
+        Make.Add<BackgroundController>(background, ("cellPosition", 1f), ("floorPosition", 0f), ("backgroundLayers", layers));
         Make.Object("CameraAreas", root).AddComponent<CameraAreas>();
 
         InputManager input = Make.Add<InputManager>(Make.Object("InputManager", root), ("inputs", new[]

@@ -36,6 +36,7 @@ public static partial class Scenes
         }
         GameObject heal = Make.Object("HealItem", map, 22f, 1.5f);
         Make.Add<HealItem>(LevelTrigger("Take", heal.transform, 0.4f), ("quantity", 1));
+        heal.AddComponent<Item>();
 
         Hero(root, 3f, 1.5f);
         Transform content = Make.Object("Content", root).transform;
@@ -99,7 +100,8 @@ public static partial class Scenes
         Make.Set(generator, "_exitDoor", exitDoor);
     }
 
-    // A coin: the body, and the trigger that takes it (PureCoinItem shows "+1" on a child renderer and hides the body).
+    // A coin: the body, and the trigger that takes it (PureCoinItem shows "+1" on a child renderer and hides the body;
+    // Item shows it again on a replay).
     static GameObject Coin(Transform parent, float x, float y, bool prefab)
     {
         GameObject coin = prefab ? Engine.NewPrefab("Coin") : Make.Object("Coin", parent, x, y);
@@ -107,6 +109,7 @@ public static partial class Scenes
         GameObject take = LevelTrigger("Take", coin.transform, 0.3f);
         Make.Add<PureCoinItem>(take, ("quantity", 1), ("add1Text", LevelSprite(0.3f, 0.2f)), ("add2Text", LevelSprite(0.3f, 0.2f)),
             ("spriteRenderer", take.GetComponent<SpriteRenderer>()));
+        coin.AddComponent<Item>();
         return coin;
     }
 

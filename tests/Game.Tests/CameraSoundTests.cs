@@ -101,17 +101,12 @@ public class CameraSoundTests
     public void BackgroundScrollsWhileTheCameraMovesAndKeepsAboveItsFloor()
     {
         Play();
-        Material sky = new Material { mainTextureOffset = new Vector2(2.25f, 0f) };
-        Transform far = null;
-        Engine.Build(() =>
-        {
-            GameObject background = Make.Object("Background", Cam);
-            far = Make.Object("Far", background.transform, 0f, -5f).transform;
-            Make.Add<BackgroundController>(background, ("cellPosition", 3f), ("floorPosition", 0f),
-                ("backgroundLayers", new[] { new BackgroundLayer { layer = far, material = sky, xOffset = 0.01f, yOffset = 0.1f } }));
-        });
-        TestGame.Frames(2);
-        Assert.Equal(0.25f, sky.mainTextureOffset.x, 3);
+        // The level's background under the camera: a layer put below its floor (0) comes back to half a unit under it.
+        BackgroundController background = Cam.GetComponentInChildren<BackgroundController>();
+        Material sky = background.backgroundLayers[1].material;
+        Transform far = background.backgroundLayers[1].layer;
+        far.localPosition = new Vector3(0f, -5f, 0f);
+        TestGame.Frames(1);
         Assert.Equal(-0.5f, far.localPosition.y, 3);
 
         // The hero walks right from x 27: the camera moves from 28.89 to its edge 31.11, the layer's texture with it.

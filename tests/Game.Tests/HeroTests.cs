@@ -126,7 +126,9 @@ public class HeroTests
         TestGame.Seconds(0.2f);
         Assert.InRange(y - Position.y, 0.15f, 0.25f);
 
-        // Jumping off turns him round and pushes him up and away; held toward the wall, he comes back higher.
+        // Jumping off turns him round and pushes him up and away for its time, with no direction held...
+        TestGame.Do("release RightButton");
+        float x = Position.x;
         TestGame.Do("press JumpButton");
         TestGame.Frames(1);
         Assert.Equal(Directions.Left, Hero.GetDirection());
@@ -134,8 +136,19 @@ public class HeroTests
         Assert.True(Hero.GetComponent<CharacterWallJump>().jumpingOffWall);
         TestGame.Seconds(0.4f);
         Assert.False(Hero.GetComponent<CharacterWallJump>().jumpingOffWall);
-        Assert.True(Hero.IsOnWall());
-        Assert.True(Position.y > y);
+        Assert.InRange(x - Position.x, 1.5f, 2f);
+
+        // ...and held toward the wall, which then brings him back up over the pillar's top (x 8..9, y 4).
+        TestGame.Seconds(1f);
+        Place(7f, 1.5f);
+        TestGame.Do("press RightButton");
+        TestGame.Do("press JumpButton");
+        TestGame.Seconds(0.3f);
+        TestGame.Do("press JumpButton");
+        TestGame.Seconds(0.4f);
+        Assert.InRange(x - Position.x, 1.5f, 2f);
+        TestGame.Seconds(0.6f);
+        Assert.True(Position.x > 9f && Position.y > 4f);
         TestGame.Do("release RightButton");
         Assert.Empty(Engine.Errors);
     }

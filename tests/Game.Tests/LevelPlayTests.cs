@@ -186,6 +186,8 @@ public class LevelPlayTests
         Assert.Equal(Hero.position, SavedData.checkPoint);
         Assert.Equal("0/2", Label("KeyNumberLabel"));
         Assert.Equal("0", Label("TotalCoinLabel"));
+        // The coin taken at x 5 is back.
+        Assert.Contains(Object.FindObjectsOfType<PureCoinItem>(), c => c.transform.position == new Vector3(5f, 1.5f, 0f));
         Assert.Equal(2, Object.FindObjectsOfType<Key>().Length);
         Assert.Equal(0, SavedData.totalChests);
         TestGame.Do("click PauseButton");

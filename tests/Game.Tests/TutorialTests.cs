@@ -64,7 +64,8 @@ public class TutorialTests
     {
         TestGame.Start(SceneName.TUTORIAL);
         TestGame.Seconds(3);
-        WalkTo(10.4f);
+        // One jump clears the block (x 11.5..12.5) without touching its side; he passes under the key's ledge.
+        WalkTo(9.5f);
         TestGame.Do("press JumpButton");
         WalkTo(31.5f);
         TestGame.Do("release JumpButton");
