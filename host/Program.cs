@@ -129,7 +129,8 @@ public static class Program
         }
     }
 
-    // The stand-in renderer: the active panels and every active label's text.
+    // The stand-in renderer: the active panels, every active label's text and every active sprite's name (and colour,
+    // where the game changed it from white).
     static void Screen()
     {
         Console.WriteLine("scene: " + SceneManager.GetActiveScene().name);
@@ -145,6 +146,13 @@ public static class Program
             if (label.enabled)
             {
                 Console.WriteLine("label " + label.name + ": " + label.text);
+            }
+        }
+        foreach (UISprite sprite in UnityEngine.Object.FindObjectsOfType<UISprite>())
+        {
+            if (sprite.enabled)
+            {
+                Console.WriteLine("sprite " + sprite.name + ": " + sprite.spriteName + (sprite.color != Color.white ? " " + sprite.color : ""));
             }
         }
     }

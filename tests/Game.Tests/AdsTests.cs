@@ -7,7 +7,7 @@ using Xunit;
 // Ads, achievements and in-app purchases, switched on by the server's default settings.
 public class AdsTests
 {
-    static string Printed(Action action)
+    internal static string Printed(Action action)
     {
         StringWriter output = new StringWriter();
         TextWriter console = Console.Out;
