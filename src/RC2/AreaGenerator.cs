@@ -135,9 +135,9 @@ namespace RC2
                 while (foundArea == false && idx < entities.Count)
                 {
                     foundArea = true;
-                    // A rejected instance of the same type with a doorway in this direction is
-                    // reused first. In that case entities[idx] is not instantiated.
-                    AreaEntity liveArea = GetAreaFromInvalidList(nextJointDirection, type);
+                    // A rejected instance of entities[idx] with a doorway in this direction is
+                    // reused first. In that case entities[idx] is not instantiated again.
+                    AreaEntity liveArea = GetAreaFromInvalidList(nextJointDirection, entities[idx].id);
                     if (liveArea != null)
                     {
                         liveArea.areaController.DeactiveAllJoints();
@@ -243,10 +243,7 @@ namespace RC2
                                     _allJoints.Add(newJt);
                                 }
                             }
-                            else
-                            {
-                                index = index + 1;
-                            }
+                            // The removal moved the next free joint down to index, so it is tried there.
                             if (index < freeJoint.Count)
                             {
                                 Debug.Log("Choose another free joint");
@@ -303,14 +300,14 @@ namespace RC2
         }
 
         /// <summary>
-        /// Returns the first rejected instance, in rejection order, of this type that has any joint
+        /// Returns the first rejected instance, in rejection order, of this entity that has any joint
         /// facing the given direction.
         /// </summary>
-        private AreaEntity GetAreaFromInvalidList(JointDirection direction, AreaType type)
+        private AreaEntity GetAreaFromInvalidList(JointDirection direction, string id)
         {
             for (int i = 0; i < _invalidAreas.Count; i++)
             {
-                if (_invalidAreas[i].areaType == type)
+                if (_invalidAreas[i].id == id)
                 {
                     var joint = _invalidAreas[i].areaController.joints.Find(m => m.direction == direction);
                     if (joint != null)

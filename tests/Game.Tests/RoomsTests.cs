@@ -12,12 +12,19 @@ public class RoomsTests : IDisposable
     [Fact]
     public void RoomsJoinedHeroSpawnedAndFollowedFromRoomToRoom()
     {
-        TestGame.Start(Scenes.ROOMS);
-        TestGame.Frames(30);
+        string log = AdsTests.Printed(() =>
+        {
+            TestGame.Start(Scenes.ROOMS);
+            TestGame.Frames(30);
+        });
         List<AreaController> rooms = Placed();
         AreaController start = rooms.Single(r => r.GetComponentsInChildren<Transform>().Any(t => t.CompareTag(Tag.ENTER_DOOR)));
-        // Generation may end early when no room fits; the start room's open doorway always leads somewhere.
-        Assert.True(rooms.Count >= 2, rooms.Count + " rooms");
+        // The five normal rooms asked for and the end room, unless every open doorway was tried and no room fitted.
+        if (!log.Contains("There is no free joint"))
+        {
+            Assert.Equal(5, rooms.Count(r => new[] { "hall", "drop", "shaft", "cellar" }.Any(r.name.StartsWith)));
+            Assert.Single(rooms, r => r.name.StartsWith("end_01"));
+        }
         AssertJoinedAndSealed(rooms);
 
         Transform hero = CharacterManager.Instance.transform;
@@ -82,6 +89,30 @@ public class RoomsTests : IDisposable
         Assert.Single(rooms);
         AssertJoinedAndSealed(rooms);
         Assert.NotNull(GameObject.FindGameObjectWithTag(Tag.PLAYER));
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void ARejectedRoomGivesWayToTheOthers()
+    {
+        // Right of the start, then up, then left over the start: the tall rooms would lie over it, the one low room fits,
+        // and whichever tall room is tried first, once rejected it must give way to the others.
+        List<AreaEntity> areas = new List<AreaEntity>
+        {
+            Area("start_t", AreaType.START_AREA, 24, 12, (JointDirection.RIGHT, 0f)),
+            Area("up_t", AreaType.NORMAL_AREA, 24, 12, (JointDirection.LEFT, 0f), (JointDirection.UP, 0f)),
+            Area("back_t", AreaType.NORMAL_AREA, 24, 12, (JointDirection.DOWN, 0f), (JointDirection.LEFT, 0f)),
+            Area("low_t", AreaType.NORMAL_AREA, 24, 12, (JointDirection.RIGHT, 0f)),
+        };
+        for (int i = 0; i < 19; i++)
+        {
+            areas.Add(Area("tall_t" + i, AreaType.NORMAL_AREA, 24, 18, (JointDirection.RIGHT, 0f)));
+        }
+        Arrange(3, areas.ToArray());
+        TestGame.Frames(30);
+        List<AreaController> rooms = Placed();
+        Assert.Equal(new[] { "back_t", "low_t", "start_t", "up_t" }, rooms.Select(r => r.name.Substring(0, r.name.LastIndexOf('_'))).OrderBy(n => n));
+        AssertJoinedAndSealed(rooms);
         Assert.Empty(Engine.Errors);
     }
 
