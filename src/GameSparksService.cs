@@ -5,8 +5,8 @@ using GameSparks.Core;
 /// <summary>
 /// The online profile. Whenever GameSparks becomes available it logs the device in, loads the
 /// default settings, the display name and the cloud data (merged into SavedData and saved back),
-/// then the leaderboards, and tells GUIStartScreen how it went. It outlives scene loads; a second
-/// copy (its scene loaded again) removes itself.
+/// then the leaderboards (unless the start screen loads them itself), and tells GUIStartScreen
+/// how it went. It outlives scene loads; a second copy (its scene loaded again) removes itself.
 /// </summary>
 public class GameSparksService : NB_Singleton<GameSparksService>
 {
@@ -21,6 +21,9 @@ public class GameSparksService : NB_Singleton<GameSparksService>
     public List<RecordEntity> aroundRecordList = new List<RecordEntity>();
     public RecordEntity currentUserRecord;
 
+    // After a record posted in an earlier run, the first start screen loads the leaderboards itself.
+    bool _leaderboardsLoadedByStartScreen;
+
     protected override void Awake()
     {
         if (Instance != null)
@@ -30,6 +33,7 @@ public class GameSparksService : NB_Singleton<GameSparksService>
         }
         base.Awake();
         DontDestroyOnLoad(gameObject);
+        _leaderboardsLoadedByStartScreen = SavedData.submitedNewRecord && GS.Available;
 
         GameSparksController.ActionAuthorizedDevice += OnAuthorizedDevice;
         GameSparksController.ActionLoadedCurrentUserDisplayName += OnLoadedDisplayName;
@@ -117,8 +121,12 @@ public class GameSparksService : NB_Singleton<GameSparksService>
             }
         }
 
-        GameSparksController.LoadGlobalLeaderboard();
-        GameSparksController.LoadAroundLeaderboard();
+        if (!_leaderboardsLoadedByStartScreen)
+        {
+            GameSparksController.LoadGlobalLeaderboard();
+            GameSparksController.LoadAroundLeaderboard();
+        }
+        _leaderboardsLoadedByStartScreen = false;
     }
 
     internal void SubmitCurrentPlayerDisplayName(string displayName)

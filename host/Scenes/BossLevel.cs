@@ -29,7 +29,6 @@ public static partial class Scenes
         Solid("LeftWall", map, 0f, 5f, 2f, 10f);
         Solid("RightWall", map, 90f, 5f, 2f, 10f);
         Solid("ArenaWall", map, 60f, 5f, 2f, 10f);
-        Doors(root, generator, new Vector2(3f, 2f), new Vector2(88f, 2f));
         Make.Set(generator, "coin", Coin(null, 0f, 0f, true));
         Coin(map, 8f, 1.5f, false);
         foreach (float x in new[] { 22f, 42f, 65f })
@@ -62,11 +61,12 @@ public static partial class Scenes
                 new LevelOfBoss { healthPoint = 3f, speed = 9f, spawnDelay = 1.5f, mob = mob, numberOfMob = 2 },
             }));
 
-        FinalLevel(root, map);
+        // The final door is the level's way out: the exit door the generator places.
+        Doors(root, generator, new Vector2(3f, 2f), new Vector2(84f, 2f), FinalLevel(root, map));
         Hero(root, 3f, 1.5f);
     }
 
-    static void FinalLevel(Transform root, Transform map)
+    static GameObject FinalLevel(Transform root, Transform map)
     {
         RuntimeAnimatorController gateClips = new RuntimeAnimatorController
         {
@@ -106,10 +106,11 @@ public static partial class Scenes
         }
         Make.Add<FinalWall>(wall, ("contains", new[] { bricks }), ("explosion", LevelProp("Explosion", wall.transform, 0f, 0f, 1f, 1f)));
 
-        GameObject door = LevelProp("FinalDoor", map, 84f, 2f, 1.5f, 2f, Layers.Final);
+        GameObject door = LevelProp("FinalDoor", map, 84f, 2f, 1.5f, 2f, Layers.Final, Tag.EXIT_DOOR);
         Make.Add<BoxCollider2D>(door, ("size", new Vector2(1.5f, 2f)));
         Make.Add<FinalDoor>(door, ("text", Make.Label("TapToEnterLabel", door.transform, "Tap the door").gameObject));
         door.AddComponent<FixUnityBrokenMouseDown>();
+        return door;
     }
 
     // A teleport gate: a trigger the hero stands in, its open/close animator, and the "tap" prompt.

@@ -279,6 +279,11 @@ public static partial class Scenes
         Tweened<TweenAlpha>(gui.flashBang, 1f);
         gui.flashBang.SetActive(false);
         Shop(ui);
+        // Held hidden, as GUILevelManager.Start hides them: no tap reaches their buttons before the level shows them.
+        foreach (GameObject panel in new[] { gui.debugPanel, gui.playingUI, gui.pausingUI, gui.mapPanel, gui.completedLevelUI })
+        {
+            panel.SetActive(false);
+        }
 
         return Make.Add<ObjectGenerator>(Make.Object("ObjectGenerator", root));
     }

@@ -86,16 +86,19 @@ public static partial class Scenes
         return take;
     }
 
-    // The enter door (where the hero starts) and the exit door (open once the keys are taken), moved by the
-    // ObjectGenerator to one of the tagged door positions.
-    static void Doors(Transform parent, ObjectGenerator generator, Vector2 enter, Vector2 exit)
+    // The enter door (where the hero starts) and the exit door (open once the keys are taken, unless the level has its
+    // own way out), moved by the ObjectGenerator to one of the tagged door positions.
+    static void Doors(Transform parent, ObjectGenerator generator, Vector2 enter, Vector2 exit, GameObject exitDoor = null)
     {
         Positions(parent, Tag.ENTER_DOOR_POSITION, enter);
         Positions(parent, Tag.EXIT_DOOR_POSITION, exit);
         GameObject enterDoor = LevelProp("EnterDoor", parent, enter.x, enter.y, 1f, 2f, 0, Tag.ENTER_DOOR);
-        GameObject exitDoor = LevelProp("ExitDoor", parent, exit.x, exit.y, 1f, 2f, 0, Tag.EXIT_DOOR);
-        Make.Add<BoxCollider2D>(exitDoor, ("size", new Vector2(1f, 2f)), ("isTrigger", true));
-        Make.Add<ExitDoor>(exitDoor, ("closeSprite", LevelSprite(1f, 2f)), ("openSprite", LevelSprite(1f, 2f)));
+        if (exitDoor == null)
+        {
+            exitDoor = LevelProp("ExitDoor", parent, exit.x, exit.y, 1f, 2f, 0, Tag.EXIT_DOOR);
+            Make.Add<BoxCollider2D>(exitDoor, ("size", new Vector2(1f, 2f)), ("isTrigger", true));
+            Make.Add<ExitDoor>(exitDoor, ("closeSprite", LevelSprite(1f, 2f)), ("openSprite", LevelSprite(1f, 2f)));
+        }
         Make.Set(generator, "_enterDoor", enterDoor);
         Make.Set(generator, "_exitDoor", exitDoor);
     }

@@ -108,6 +108,7 @@ public static partial class Scenes
         Make.Set(shop, "pupupImageSprite", Make.Sprite("PopupImageSprite", image));
         ShopButton("ConfirmButton", popup, shop.ConfirmPopup_Pressed);
         ShopButton("CancelButton", popup, shop.CancelPopup_Pressed);
+        popup.gameObject.SetActive(false);
 
         panel.gameObject.SetActive(false);
     }

@@ -66,6 +66,7 @@ public static partial class Scenes
         Make.Button("ShowCBButton", debug.transform, gui.ShowCB_Pressed);
         Make.Button("UnlockAllLevelButton", debug.transform, gui.UnlockAllLevel_Pressed);
         gui.debugWidget = debug;
+        debug.SetActive(false);
 
         SideMenu(ui);
         HomeV2(r);

@@ -12,6 +12,7 @@ public static partial class Scenes
         Transform ui = Make.Object("UI Root", root).transform;
         GUITutorialManager gui = Make.Object("GUITutorialManager", ui).AddComponent<GUITutorialManager>();
         gui.playingUI = Make.Object("PlayingPanel", ui);
+        gui.playingUI.SetActive(false);
         ControlButtons(gui.playingUI.transform, input);
         gui.keyNumberLabel = Make.Label("KeyNumberLabel", gui.playingUI.transform, "0/0");
         gui.totalCoinLabel = Make.Label("TotalCoinLabel", gui.playingUI.transform);

@@ -81,13 +81,14 @@ public class BossTests
         TestGame.Seconds(3);
         Assert.Equal(63f, Hero.position.x, 1);
         Assert.False(Find("Gate1").GetComponent<Collider2D>().enabled);
-        Assert.False(Find("ExitDoor").GetComponent<Collider2D>().enabled);
 
         Fight(bosses[3]);
         TestGame.Seconds(3);
         Assert.True(Find("FinalWall").GetComponent<FinalWall>().breaked);
         Assert.True(Find("Gate2").GetComponent<Collider2D>().enabled);
-        Assert.True(Find("ExitDoor").GetComponent<Collider2D>().enabled);
+        // The final door is the only way out: past it the level goes on.
+        WalkTo(88f);
+        Assert.Equal(LevelState.PLAYING, LevelStates.State);
         WalkTo(84f);
         Assert.True(Find("TapToEnterLabel").activeInHierarchy);
         Tap(Find("FinalDoor").transform.position + new Vector3(0f, 3f, 0f));
@@ -126,7 +127,7 @@ public class BossTests
         Assert.Equal(LevelState.PLAYING, LevelStates.State);
         Assert.False(Find("FinalWall").GetComponent<FinalWall>().breaked);
         Assert.Equal(place, brick.position);
-        foreach (string closed in new[] { "Gate1", "Gate2", "FinalDoor", "ExitDoor" })
+        foreach (string closed in new[] { "Gate1", "Gate2", "FinalDoor" })
         {
             Assert.False(Find(closed).GetComponent<Collider2D>().enabled, closed);
         }

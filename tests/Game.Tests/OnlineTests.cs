@@ -150,6 +150,19 @@ public class OnlineTests
         TestGame.Do("click LeaderboardButton");
         TestGame.Do("click GlobalButton");
         Assert.Equal(new[] { "1 Anonymous 00:20:00 3", "2 Ann 00:50:00 2" }, Rows("GlobalGrid"));
+
+        // Posted as a run ends, the record is loaded by the next run's first start screen, each row once.
+        Pass(4, 10f);
+        EVENT.EventPlayerHadNewRecord(null, new PlayerHadNewRecordEventArgs { newRecord = 10f });
+        TestGame.Frames(2);
+        UnityEngine.Object.Destroy(GameSparksService.Instance.gameObject);
+        GameSparksService.isAuthorized = false;
+        TestGame.Frames(1);
+        TestGame.Do("scene " + SceneName.HOME);
+        TestGame.Seconds(1.6f);
+        TestGame.Do("click LeaderboardButton");
+        TestGame.Do("click GlobalButton");
+        Assert.Equal(new[] { "1 Anonymous 00:10:00 4", "2 Ann 00:50:00 2" }, Rows("GlobalGrid"));
         Assert.Empty(Engine.Errors);
     }
 

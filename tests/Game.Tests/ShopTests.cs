@@ -46,6 +46,9 @@ public class ShopTests
         Assert.Null(GameObject.Find("weapon_1(Clone)"));
 
         TestGame.Do("scene StartScreen");
+        // The hidden debug buttons can't be tapped, not even before the screen's first frame.
+        TestGame.Do("click Add1000CoinButton");
+        Assert.Equal(350, SavedData.totalCoin);
         TestGame.Frames(3);
         TestGame.Do("click OpenShopButton");
         Assert.Equal("Equiped", Row("weapon_2").equipLabel.text);
