@@ -94,10 +94,12 @@ public class CharacterCollision : CharacterBehaviour {
 				this.angleGround = 0f;
 		}
 		
-		// onMovingPlatform is refreshed only when no solid ground is found; otherwise it keeps its
-		// previous hit.
+		// A moving platform counts only when there is no solid ground; on the ground the last
+		// platform hit is cleared.
 		if (!onGround) {
 			this.onMovingPlatform = Physics2D.BoxCast(this.movingPlatformCastingPoint.position, this._movingPlatformSize, 0f, Vector3.forward, 0f, this.movingPlatformLayer);
+		} else {
+			this.onMovingPlatform = new RaycastHit2D();
 		}
 		// A one-way platform counts only when there is no solid ground, which also limits the
 		// drop-through in CharacterJump to that case.

@@ -198,6 +198,12 @@ public class HeroTests
         Assert.Equal(3.7f, Position.y, 1);
         Assert.Equal(offset, Position.x - platform.position.x, 0);
         Assert.True(platform.position.x > 26f);
+
+        // Put back at the door by a replay while riding, he stands still there.
+        TestGame.Do("click PauseButton");
+        TestGame.Do("click ReplayButton");
+        TestGame.Seconds(2f);
+        Assert.Equal(3f, Position.x, 2);
         Assert.Empty(Engine.Errors);
     }
 }
