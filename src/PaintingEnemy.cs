@@ -93,6 +93,15 @@ public class PaintingEnemy : EnemyMain
 		LeanTween.cancel (this.gameObject);
 	}
 
+	protected override void EVENT_OnCharacterStateChanged(object sender, CharacterStateChangedEventArgs e) {
+		base.EVENT_OnCharacterStateChanged (sender, e);
+		// The hero's death loses him: the attack ends and the painting waits at its place again.
+		if (e.characterState == CharacterState.DEAD && foundPlayer) {
+			foundPlayer = false;
+			Self_OnResetted ();
+		}
+	}
+
 	protected override void Self_OnResetted() {
 		base.Self_OnResetted ();
 

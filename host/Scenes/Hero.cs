@@ -276,7 +276,7 @@ public static partial class Scenes
         Make.Add<TweenAlpha>(gui.fadeImage, ("duration", 0.5f));
         gui.fadeImage.SetActive(false);
         gui.flashBang = Make.Sprite("FlashBang", ui).gameObject;
-        Tweened<TweenAlpha>(gui.flashBang, 1f);
+        Tweened<TweenAlpha>(gui.flashBang, 1f).to = 0f;
         gui.flashBang.SetActive(false);
         Shop(ui);
         // Held hidden, as GUILevelManager.Start hides them: no tap reaches their buttons before the level shows them.

@@ -106,6 +106,32 @@ public class EnemyTests
     }
 
     [Fact]
+    public void PaintingStopsItsAttackWhenTheHeroDiesAndWaitsForHimAgain()
+    {
+        EnemyMain painting = Alone(28f, "PaintingEnemy").Find("PaintingEnemy").GetComponent<EnemyMain>();
+        Vector3 place = painting.transform.position;
+        Transform hero = CharacterManager.Instance.transform;
+        // The hero takes the checkpoint (x 28), then stands under the painting until its attacks kill him.
+        TestGame.Seconds(0.3f);
+        hero.position = new Vector3(33f, 1.5f, 0f);
+        for (int i = 0; i < 1200 && CharacterManager.Instance.GetCharState() == CharacterState.ALIVE; i++)
+        {
+            TestGame.Frames(1);
+        }
+        Assert.Equal(CharacterState.DEAD, CharacterManager.Instance.GetCharState());
+        TestGame.Seconds(3f);
+        Assert.Equal(28f, hero.position.x, 1);
+        Assert.Equal(place, painting.transform.position);
+
+        // Under it again, he is found and attacked by a painting that his throws can hurt.
+        hero.position = new Vector3(33f, 1.5f, 0f);
+        TestGame.Seconds(1.5f);
+        Assert.NotEqual(place, painting.transform.position);
+        Assert.Equal(EnemyState.ACTIVE, painting.GetState());
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
     public void SpawnerSummonsItsMobsLosesItsPhasesWithTheBarAndTakesTheMobsAlong()
     {
         EnemyMain spawner = Alone(26f, "SpawnerEnemy").Find("SpawnerEnemy").GetComponent<EnemyMain>();
@@ -136,6 +162,8 @@ public class EnemyTests
         Assert.Equal(1, flashes);
         Assert.All(mobs, mob => Assert.Equal(EnemyState.DEAD, mob.GetState()));
         TestGame.Seconds(2f);
+        // Its white flash has faded out.
+        Assert.Equal(0f, GameObject.Find("FlashBang").GetComponent<UISprite>().alpha);
         Assert.False(spawner.gameObject.activeSelf);
         Assert.Equal(2f, spawner.GetComponent<EnemyHealth>().GetCurrentHP());
         Assert.Empty(Engine.Errors);
