@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using ChartboostSDK;
 using UnityEngine;
 using Xunit;
@@ -7,22 +6,6 @@ using Xunit;
 // Ads, achievements and in-app purchases, switched on by the server's default settings.
 public class AdsTests
 {
-    internal static string Printed(Action action)
-    {
-        StringWriter output = new StringWriter();
-        TextWriter console = Console.Out;
-        Console.SetOut(output);
-        try
-        {
-            action();
-        }
-        finally
-        {
-            Console.SetOut(console);
-        }
-        return output.ToString();
-    }
-
     [Fact]
     public void FromTheStartScreenThroughALevelAndBack()
     {
@@ -33,7 +16,7 @@ public class AdsTests
         TestGame.Seconds(1.6f);
         Assert.False(AdsService.banner.IsOnScreen);
         // Signed in on the device login: the tutorial done gives the castle one, and the side menu lists it.
-        Assert.Contains("YOUR_ACHIEVEMENT_ID_9", Printed(() => TestGame.Do("click AchievementButton")));
+        Assert.Contains("YOUR_ACHIEVEMENT_ID_9", TestGame.Printed(() => TestGame.Do("click AchievementButton")));
 
         TestGame.Do("scene Level1_01_build");
         UnityEngine.Object.Destroy(GameObject.Find("Content"));
@@ -61,7 +44,7 @@ public class AdsTests
         // Leaving after half a minute shows an interstitial.
         TestGame.Seconds(30f);
         TestGame.Do("click PauseButton");
-        Assert.Contains("interstitial shown", Printed(() =>
+        Assert.Contains("interstitial shown", TestGame.Printed(() =>
         {
             TestGame.Do("click MainMenuButton");
             TestGame.Seconds(2f);

@@ -104,10 +104,10 @@ public class CameraSoundTests
         // The level's background under the camera: a layer put below its floor (0) comes back to half a unit under it.
         BackgroundController background = Cam.GetComponentInChildren<BackgroundController>();
         Material sky = background.backgroundLayers[1].material;
-        Transform far = background.backgroundLayers[1].layer;
-        far.localPosition = new Vector3(0f, -5f, 0f);
+        Transform near = background.backgroundLayers[1].layer;
+        near.localPosition = new Vector3(0f, -5f, 0f);
         TestGame.Frames(1);
-        Assert.Equal(-0.5f, far.localPosition.y, 3);
+        Assert.Equal(-0.5f, near.localPosition.y, 3);
 
         // The hero walks right from x 27: the camera moves from 28.89 to its edge 31.11, the layer's texture with it.
         Hero.position = new Vector3(27f, 1.5f, 0f);
@@ -121,7 +121,7 @@ public class CameraSoundTests
         TestGame.Seconds(0.5f);
         TestGame.Do("release RightButton");
         Assert.Equal(moved, sky.mainTextureOffset.x, 4);
-        Assert.Equal(-0.5f, far.localPosition.y, 3);
+        Assert.Equal(-0.5f, near.localPosition.y, 3);
         Assert.Empty(Engine.Errors);
     }
 

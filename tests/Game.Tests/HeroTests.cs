@@ -144,6 +144,7 @@ public class HeroTests
         TestGame.Do("press RightButton");
         TestGame.Do("press JumpButton");
         TestGame.Seconds(0.3f);
+        x = Position.x;
         TestGame.Do("press JumpButton");
         TestGame.Seconds(0.4f);
         Assert.InRange(x - Position.x, 1.5f, 2f);

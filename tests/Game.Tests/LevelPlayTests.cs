@@ -13,7 +13,7 @@ public class LevelPlayTests
     static string Label(string name) => Object.FindObjectsOfType<UILabel>().Single(l => l.name == name).text;
     static bool Active(string name) => GameObject.Find(name) != null;
     // The hearts as the host's screen shows them ("sprite Heart0: heart_full").
-    static string[] Hearts() => AdsTests.Printed(() => TestGame.Do("screen")).Split(System.Environment.NewLine)
+    static string[] Hearts() => TestGame.Printed(() => TestGame.Do("screen")).Split(System.Environment.NewLine)
         .Where(l => l.StartsWith("sprite Heart")).OrderBy(l => l).Select(l => l.Split(": ")[1]).ToArray();
 
     // The enemies and traps of the layout are other jobs': the level is played without them.

@@ -12,7 +12,7 @@ public class RoomsTests : IDisposable
     [Fact]
     public void RoomsJoinedHeroSpawnedAndFollowedFromRoomToRoom()
     {
-        string log = AdsTests.Printed(() =>
+        string log = TestGame.Printed(() =>
         {
             TestGame.Start(Scenes.ROOMS);
             TestGame.Frames(30);

@@ -80,4 +80,21 @@ public static class TestGame
     {
         Program.Run(command);
     }
+
+    // What an action prints to standard output (Debug.Log lines, the host's screen).
+    public static string Printed(Action action)
+    {
+        StringWriter output = new StringWriter();
+        TextWriter console = Console.Out;
+        Console.SetOut(output);
+        try
+        {
+            action();
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+        return output.ToString();
+    }
 }
