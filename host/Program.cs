@@ -164,7 +164,8 @@ public static class Program
         {
             return;
         }
-        Console.WriteLine(go.name + " active=" + go.activeInHierarchy + " position=" + go.transform.position);
+        Console.WriteLine(go.name + " active=" + go.activeInHierarchy + " position=" + go.transform.position
+            + (go.transform.localScale == Vector3.one ? "" : " scale=" + go.transform.localScale));
         foreach (Component c in go.GetComponents<Component>())
         {
             Console.WriteLine("  " + c.GetType().Name + (c is Behaviour b ? " enabled=" + b.enabled : ""));

@@ -32,7 +32,7 @@ public class Chakram : CharacterProjectile
             direction *= -1;
         }
         _offsetDistance = forceDirection * range * direction;
-        transform.localScale = new Vector3(transform.localScale.x * direction, transform.localScale.y, transform.localScale.z);
+        transform.localScale = new Vector3(Mathf.Abs(transform.localScale.x) * direction, transform.localScale.y, transform.localScale.z);
         _animator.SetInteger("direction", direction);
         _animator.Play("Chakram_left");
 

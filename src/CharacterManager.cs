@@ -416,7 +416,7 @@ public class CharacterManager : CharacterBehaviour
             yield return new WaitForSeconds(CharacterConfig.INVICIBLE_TIME / 20);
 
         }
-        _isInvicible = false;
+        _isInvicible = LevelStates.State == LevelState.COMPLETED;
     }
 
     /// <summary>
@@ -498,7 +498,7 @@ public class CharacterManager : CharacterBehaviour
     /// </summary>
     void EVENT_OnCharacterIsHit(object sender, CharacterIsHitEventArgs e)
     {
-        if (_IsHit || _isInvicible)
+        if (_IsHit || _isInvicible || _isWaitingRespawn)
         {
             return;
         }

@@ -83,22 +83,22 @@ public class CharacterWalk : CharacterBehaviour
             velocityX = 0;
         }
         float x = velocityX * (int)CharacterBehaviour.direction;
-        // Moving against the slope divides x by |angle| / 20. Angle 40 halves 6.5 to 3.25; angle
-        // 10 doubles it.
+        // Moving against the slope divides x by |angle| / 20. Angle 40 halves 6.5 to 3.25; below
+        // 20 the speed is kept.
         if(collisionState.angleGround != 0)
         {
             if(collisionState.angleGround > 0)
             {
                 if(rigidbody2d.velocity.x < 0)
                 {
-                    x /= Mathf.Abs(collisionState.angleGround / 20);
+                    x /= Mathf.Max(1f, Mathf.Abs(collisionState.angleGround / 20));
                 }
             }
             else if(collisionState.angleGround < 0)
             {
                 if(rigidbody2d.velocity.x > 0)
                 {
-                    x /= Mathf.Abs(collisionState.angleGround / 20);
+                    x /= Mathf.Max(1f, Mathf.Abs(collisionState.angleGround / 20));
                 }
             }
         }

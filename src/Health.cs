@@ -22,8 +22,8 @@ public class Health : MonoBehaviour
 				{
 					OnHPChanged(value, _defaultHP, _isDamaged);
 				}
-				_isDamaged = false;
 			}
+			_isDamaged = false;
 		}
 	}
 	protected float _defaultHP;

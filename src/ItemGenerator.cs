@@ -92,7 +92,7 @@ public class ItemGenerator : MonoBehaviour {
     void EVENT_OnLevelStateChanged(object sender, LevelStateChangedEventArgs e) {
         if (e.levelState == LevelState.ND_HALF_REPLAYING) {
             if (_spawnCoroutine != null) {
-                StopCoroutine (_spawnCoroutine);
+                StopAllCoroutines ();
             }
             for (int i = 0; i < _listCoins.Count; i++)
             {

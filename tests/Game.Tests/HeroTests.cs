@@ -183,6 +183,21 @@ public class HeroTests
         Assert.Equal("weapon_1", SavedData.currentProjectile);
         Assert.Equal("weapon_1(Clone)", Object.FindObjectsOfType<Chakram>().Single().name);
         Assert.Empty(Engine.Errors);
+
+        // Thrown to the left again once it is back, the same chakram faces left again.
+        TestGame.Do("release FireButton");
+        TestGame.Do("axis Horizontal -1");
+        TestGame.Frames(1);
+        TestGame.Do("axis Horizontal 0");
+        for (int i = 0; i < 2; i++)
+        {
+            TestGame.Seconds(1.5f);
+            Assert.Empty(Object.FindObjectsOfType<Chakram>());
+            TestGame.Do("press FireButton");
+            TestGame.Frames(2);
+            TestGame.Do("release FireButton");
+            Assert.True(Object.FindObjectsOfType<Chakram>().Single().transform.localScale.x < 0f);
+        }
     }
 
     [Fact]

@@ -53,6 +53,9 @@ public class LevelPlayTests
     public void KeysOpenTheExitAndCompletingSavesTheRecordAndUnlocksTheNextLevel()
     {
         Play();
+        // Five coins enemies drop (counted at 80%) and none placed: the one coin taken is 25% of them.
+        Make.Set(NB_Singleton<ObjectGenerator>.Instance, "_dropable", 5);
+        Make.Set(NB_Singleton<ObjectGenerator>.Instance, "_pure", 0);
         Assert.Equal("0/2", Label("KeyNumberLabel"));
         // The exit stays shut while keys remain.
         Vector3 exit = GameObject.FindGameObjectWithTag(Tag.EXIT_DOOR).transform.position;
@@ -75,7 +78,7 @@ public class LevelPlayTests
         Assert.Equal("Gate 1", Label("CompletedLevelNameLabel"));
         Assert.StartsWith("Time: 00:0", Label("CompletedTimeLabel"));
         Assert.Equal("Death: 0", Label("LevelDeathLabel"));
-        Assert.StartsWith("Coin: 1 (", Label("LevelCoinLabel"));
+        Assert.Equal("Coin: 1 (25%)", Label("LevelCoinLabel"));
         // Under the gold time (30 s): three stars, +75 shown, and 75 more coins.
         Assert.Equal("+75", Label("BonusLabel"));
         Assert.Equal(76, SavedData.totalCoin);
