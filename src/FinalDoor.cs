@@ -34,6 +34,7 @@ public class FinalDoor : MonoBehaviour {
         }
         EVENT.EventEnteredNextLevelDoor ();
         EVENT.EventExitTheFinalDoor ();
+        _canPassed = false;
     }
 
     void Update () {

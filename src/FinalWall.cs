@@ -74,10 +74,12 @@ public class FinalWall : MonoBehaviour
 			if (breaked)
 			{
 				breaked = false;
+				StopAllCoroutines();
 
 				for (int i = 0; i < _listWalls.Count; i++)
 				{
 					_listWalls[i].Value.transform.position = _listWalls[i].Key;
+					_listWalls[i].Value.transform.rotation = Quaternion.identity;
 					_listWalls[i].Value.isKinematic = true;
 					_listWalls[i].Value.velocity = Vector2.zero;
 				}

@@ -72,6 +72,7 @@ public class PaintingEnemy : EnemyMain
 							_State = EnemyState.INACTIVE;
 						}
 						LeanTween.cancel (this.gameObject);
+						this.Update = StartCoroutine (MyUpdate ());
 					}
 				})
 				.setOnComplete (() => {
@@ -112,6 +113,7 @@ public class PaintingEnemy : EnemyMain
 
 		if (this.gameObject.activeSelf) {
 			StopCoroutine (Update);
+			if (Attack != null) StopCoroutine (Attack);
 			this.Update = StartCoroutine (MyUpdate ());
 		}
 	}

@@ -27,7 +27,7 @@ public class PortraitMainBoss : EnemyMain
 
     #region Privates
 
-    private bool _isFirstActive;
+    private bool _isFirstActive = true;
     private bool _isFirstSpawn = true;
     private int _currentPathIndex;
     private int _currentLevelIndex;

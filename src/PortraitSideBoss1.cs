@@ -23,7 +23,7 @@ public class PortraitSideBoss1 : EnemyMain
 
     private TargetFinder _targetFinder;
     private EnemyHealth _enemyHealth;
-    private bool _isFirstActive;
+    private bool _isFirstActive = true;
     private float _moveSpeed;
     private Coroutine _moveCoroutine;
     private List<Transform> _listPoint = new List<Transform>();
@@ -40,6 +40,7 @@ public class PortraitSideBoss1 : EnemyMain
         GetListPoint();
         _moveSpeed = minSpeed;
         _moveCoroutine = StartCoroutine(CheckAndMoveRandomly());
+        StartCoroutine(IEIncreaseMoveSpeed());
         _enemyHealth.OnHPChanged += Self_OnHPChanged;
     }
 
@@ -80,7 +81,7 @@ public class PortraitSideBoss1 : EnemyMain
     {
         while (true)
         {
-            if (_moveSpeed <= maxSpeed)
+            if (_moveSpeed < maxSpeed)
             {
                 _moveSpeed++;
             }

@@ -29,7 +29,7 @@ public class PortraitSideBoss2 : EnemyMain
 
     private TargetFinder _targetFinder;
     private EnemyHealth _health;
-    private bool _isFirstActive;
+    private bool _isFirstActive = true;
     private float _currentSpeed;
     private Vector3 _nextPoint;
     private Coroutine _fireCoroutine;
@@ -179,7 +179,7 @@ public class PortraitSideBoss2 : EnemyMain
     protected override IEnumerator IEDying(bool doNotDisable = false)
     {
         LeanTween.cancel(gameObject);
-        StopCoroutine(_moveCoroutine);
+        if (_moveCoroutine != null) StopCoroutine(_moveCoroutine);
         yield return base.IEDying(true);
 
         if (_State == EnemyState.DEAD)

@@ -225,7 +225,10 @@ public class PortraitSideBoss3 : EnemyMain
 	protected override IEnumerator IEDying(bool doNotDisable = false)
 	{
 		LeanTween.cancel(base.gameObject);
-		StopCoroutine(_teleportCoroutine);
+		if (_teleportCoroutine != null)
+		{
+			StopCoroutine(_teleportCoroutine);
+		}
 		base.transform.localScale = Vector2.one;
 		yield return base.IEDying(doNotDisable: true);
 		if (_State == EnemyState.DEAD)

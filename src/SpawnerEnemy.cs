@@ -179,6 +179,10 @@ public class SpawnerEnemy : AirEnemyMain
 										yield return new WaitForSeconds(info.length - info.length / 10);
 
 										spawnEffect.SetActive(false);
+										if (_interupt)
+										{
+											continue;
+										}
 										mob.GetComponent<EnemyMain>().BeRespawned(lastPoint, _isFirstSpawn);
 										mob.SetActive(true);
 										_isFirstSpawn = false;
@@ -208,6 +212,10 @@ public class SpawnerEnemy : AirEnemyMain
 											AnimatorStateInfo info = spawnEffect.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0);
 											yield return new WaitForSeconds(info.length - info.length / 10);
 											spawnEffect.SetActive(false);
+											if (_interupt)
+											{
+												continue;
+											}
 
 											mob = Instantiate(this.mob, lastPoint, Quaternion.identity) as GameObject;
 											mob.GetComponent<EnemyMain>().InitializeMob();

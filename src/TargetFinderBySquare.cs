@@ -46,11 +46,11 @@ public class TargetFinderBySquare : TargetFinder
 
 		_realBound.center = new Vector2(transform.position.x + searchingBound.center.x * direction, transform.position.y + searchingBound.center.y);
 
-		float maxHeight = _realBound.center.y + _realBound.extents.y / 2;
-		float minHeight = _realBound.center.y - _realBound.extents.y / 2;
+		float maxHeight = _realBound.center.y + _realBound.extents.y;
+		float minHeight = _realBound.center.y - _realBound.extents.y;
 
-		float maxWidth = _realBound.center.x + _realBound.extents.x / 2;
-		float minWidth = _realBound.center.x - _realBound.extents.x / 2;
+		float maxWidth = _realBound.center.x + _realBound.extents.x;
+		float minWidth = _realBound.center.x - _realBound.extents.x;
 
 		return CharacterManager.Instance.transform.position.x <= maxWidth
 			&& CharacterManager.Instance.transform.position.x >= minWidth

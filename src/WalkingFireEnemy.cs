@@ -48,6 +48,7 @@ public class WalkingFireEnemy : GroundEnemyMain
     {
         _targetFinder = GetComponent<TargetFinder>();
         _currentSpeed = _minSpeed;
+        _currentRange = _minRange;
     }
 
     IEnumerator ChangeAct()

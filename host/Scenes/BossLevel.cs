@@ -163,7 +163,7 @@ public static partial class Scenes
         GameObject boss = prefab ? Engine.NewPrefab(name) : Make.Object(name, parent);
         boss.layer = Layers.Enemy;
         Make.Add<Rigidbody2D>(boss, ("gravityScale", 0f));
-        Make.Add<TargetFinderBySquare>(boss, ("searchingBound", new Bounds(Vector3.zero, new Vector3(40f, 40f, 0f))));
+        Make.Add<TargetFinderBySquare>(boss, ("searchingBound", new Bounds(Vector3.zero, new Vector3(20f, 20f, 0f))));
         GameObject body = LevelProp("Body", boss.transform, 0f, 0f, size, size, Layers.Enemy);
         Make.Add<BoxCollider2D>(body, ("size", new Vector2(size, size)));
         body.AddComponent<Animator>();

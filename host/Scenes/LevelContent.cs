@@ -175,7 +175,7 @@ public static partial class Scenes
     // The finder's box, given by its half size; the script halves the bound's extents, so they are stored doubled.
     static void SquareFinder(GameObject go, float x, float y, float halfWidth, float halfHeight)
     {
-        Make.Add<TargetFinderBySquare>(go, ("searchingBound", new Bounds(new Vector3(x, y), new Vector3(halfWidth * 4f, halfHeight * 4f))));
+        Make.Add<TargetFinderBySquare>(go, ("searchingBound", new Bounds(new Vector3(x, y), new Vector3(halfWidth * 2f, halfHeight * 2f))));
     }
 
     static Transform Point(string name, GameObject parent, float x, float y)

@@ -12,9 +12,14 @@ public class BossTests
     static GameObject Find(string name) => GameObject.Find(name);
 
     // The boss level, with its four bosses (those out of the hero's room are put to sleep once it starts).
-    void Start()
+    void Start(string weapon = null)
     {
-        TestGame.Start(Scenes.BOSS_LEVEL);
+        TestGame.Start();
+        if (weapon != null)
+        {
+            SavedData.currentProjectile = weapon;
+        }
+        SceneManager.LoadScene(Scenes.BOSS_LEVEL);
         bosses = new[] { "PortraitSideBoss1", "PortraitSideBoss2", "PortraitSideBoss3", "PortraitMainBoss" }
             .Select(n => Find(n).GetComponent<EnemyMain>()).ToArray();
         TestGame.Seconds(3);
@@ -94,8 +99,13 @@ public class BossTests
         Tap(Find("FinalDoor").transform.position + new Vector3(0f, 3f, 0f));
         TestGame.Seconds(1);
         Assert.Equal(LevelState.PLAYING, LevelStates.State);
+        int exits = 0;
+        EVENT.OnExitTheFinalDoor += () => exits++;
+        // Unity sends the click to the door's OnMouseDown too, before its Update casts for the tap.
+        Find("FinalDoor").GetComponent<FinalDoor>().OnMouseDown();
         Tap(Find("FinalDoor").transform.position);
         TestGame.Seconds(3);
+        Assert.Equal(1, exits);
         Assert.Equal(LevelState.COMPLETED, LevelStates.State);
         Assert.Equal(1, SavedData.countCompletion);
         Assert.Contains(Scenes.BOSS_LEVEL, SavedData.levelsPassed);
@@ -105,6 +115,19 @@ public class BossTests
         TestGame.Seconds(4);
         Assert.Equal(SceneName.INTRO, SceneManager.GetActiveScene().name);
         Assert.Equal(1, SavedData.countCompletion);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void AWeaponAsStrongAsASideBossKillsItWithOneHit()
+    {
+        Start("weapon_6");
+        int died = 0;
+        PortraitSideBoss2.OnSideBoss2Died += t => died++;
+        PortraitSideBoss3.OnSideBoss3Died += t => died++;
+        KillSideBosses();
+        Assert.Equal(2, died);
+        Assert.All(bosses.Take(3), boss => Assert.False(boss.gameObject.activeSelf));
         Assert.Empty(Engine.Errors);
     }
 

@@ -168,4 +168,26 @@ public class EnemyTests
         Assert.Equal(2f, spawner.GetComponent<EnemyHealth>().GetCurrentHP());
         Assert.Empty(Engine.Errors);
     }
+
+    [Fact]
+    public void ASpawnCutShortByTheLevelsEndBringsNoMob()
+    {
+        Alone(26f, "SpawnerEnemy", "SpawnEffect");
+        foreach (Key key in Object.FindObjectsOfType<Key>())
+        {
+            CharacterManager.Instance.transform.position = key.transform.position;
+            TestGame.Seconds(0.2f);
+        }
+        CharacterManager.Instance.transform.position = new Vector3(26f, 1.5f, 0f);
+        for (int i = 0; i < 600 && GameObject.Find("SpawnEffect") == null; i++)
+        {
+            TestGame.Frames(1);
+        }
+        // The level ends while the first mob's spawn effect plays.
+        CharacterManager.Instance.transform.position = GameObject.FindGameObjectWithTag(Tag.EXIT_DOOR).transform.position;
+        TestGame.Seconds(3f);
+        Assert.Equal(LevelState.COMPLETED, LevelStates.State);
+        Assert.Empty(Object.FindObjectsOfType<FlyingEnemy>());
+        Assert.Empty(Engine.Errors);
+    }
 }

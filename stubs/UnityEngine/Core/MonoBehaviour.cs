@@ -22,10 +22,11 @@ namespace UnityEngine
 
         public void StopCoroutine(Coroutine routine)
         {
-            if (routine != null)
+            if (routine == null)
             {
-                routine.done = true;
+                throw new NullReferenceException("routine is null");
             }
+            routine.done = true;
         }
 
         public void StopCoroutine(IEnumerator routine)
