@@ -43,7 +43,7 @@ public class AdsService : NB_Singleton<AdsService> {
 				GoogleMobileAd.OnInterstitialClosed -= OnInterstitialClosed;
 			}
         	
-			if (DefaultSetting.activeBanner)
+			if (DefaultSetting.activeBanner && banner != null)
 			{
 				banner.OnFailedLoadingAction -= OnFailedLoadingAction;
 				banner.OnOpenedAction -= OnOpenedAction;

@@ -341,6 +341,7 @@ public class GUILevelManager : NB_Singleton<GUILevelManager>
         // Save coin in local device
         SavedData.totalCoin += _levelCoin;
 
+        bool x2CoinDrop = SavedData.x2CoinDrop;
         SavedData.x2CoinDrop = false;
 
         // Wait totalCoin saved
@@ -368,7 +369,7 @@ public class GUILevelManager : NB_Singleton<GUILevelManager>
         levelDeathLabel.text = "Death: " + _deathNumber;
 
         float coinPercent = (int)_levelCoin 
-            / (SavedData.x2CoinDrop ? NB_Singleton<ObjectGenerator>.Instance.GetDropAbleCoinNumber() * 2 * 0.8f 
+            / (x2CoinDrop ? NB_Singleton<ObjectGenerator>.Instance.GetDropAbleCoinNumber() * 2 * 0.8f 
                                     : NB_Singleton<ObjectGenerator>.Instance.GetDropAbleCoinNumber()       * 0.8f + 
                                       NB_Singleton<ObjectGenerator>.Instance.GetPureCoinNumber()) * 100;
         
@@ -708,10 +709,12 @@ public class GUILevelManager : NB_Singleton<GUILevelManager>
             }
             else if (i < heal)
             {
+                heartSprites[i].gameObject.SetActive(true);
                 heartSprites[i].spriteName = fullHearSprite;
             }
             else
             {
+                heartSprites[i].gameObject.SetActive(true);
                 heartSprites[i].spriteName = emptyHeartSprite;
             }
         }

@@ -115,6 +115,7 @@ public class GUITutorialManager : NB_Singleton<GUITutorialManager> {
 				heartSprites[i].gameObject.SetActive(false);
 				continue;
 			}
+			heartSprites[i].gameObject.SetActive(true);
 
 			if (i < heal)
 			{

@@ -131,7 +131,7 @@ public class GameSparksController
                               .SetEventAttribute("UNLOCKED_LEVELS", SavedData.levelsUnlocked)
                               .SetEventAttribute("UNLOCKED_WORLDS", SavedData.worldsUnlocked)
                               .SetEventAttribute("TOTAL_DEATH", SavedData.totalRespawns)
-                              .SetEventAttribute("TOTAL_TIME", SavedData.totalRespawns)
+                              .SetEventAttribute("TOTAL_TIME", SavedData.totalRecordTime)
                               .SetEventAttribute("PASSED_LEVELS", SavedData.levelsPassed)
                               .SetEventAttribute("UNLOCKED_WEAPONS", SavedData.projectiles)
                               .SetEventAttribute("MAX_HEALTH", SavedData.healthPointLevel)
@@ -219,7 +219,7 @@ public class GameSparksController
                     {
                         Debug.Log("*** Cheating detected");
                     }
-                    string message = string.Format("{0} {1} {2} {3} {4} {5} {6} {7} {8} {9} {10}",
+                    string message = string.Format("{0} {1} {2} {3} {4} {5} {6} {7} {8} {9} {10} {11}",
                         "UserID: " + userData.playerID,
                         "\nWorlds Unlocked: " + (userData.unlockedWorlds != null ? userData.unlockedWorlds.JSON.ToString() : string.Empty),
                         "\nLevels Unlocked: " + (userData.unlockedLevels != null ? userData.unlockedLevels.JSON.ToString() : string.Empty),
@@ -242,7 +242,7 @@ public class GameSparksController
             }
             else
             {
-                ActionLoadedUserData(new GSResult { isSucessed = false, message = "Error: Loading player data fail" + response.Errors.JSON.ToString() }, null);
+                onFinish(new GSResult { isSucessed = false, message = "Error: Loading player data fail" + response.Errors.JSON.ToString() }, null);
             }
         });
     }
@@ -491,7 +491,7 @@ public class GameSparksController
             }
             else
             {
-                OnFinish(new GSResult { isSucessed = true, message = "Changed password fail " + response.Errors.JSON.ToString() });
+                OnFinish(new GSResult { isSucessed = false, message = "Changed password fail " + response.Errors.JSON.ToString() });
             }
         });
     }

@@ -47,8 +47,8 @@ public class MapPanel : MonoBehaviour
 				temp.GetComponent<MapRoomUI>().Lock();
 
 				var sprite = temp.GetComponent<UISprite>();
-				sprite.width = (int)areas[i].extents.x * 2 * multiplier - 4;
-				sprite.height = (int)areas[i].extents.y * 2 * multiplier - 4;
+				sprite.width = (int)(areas[i].extents.x * 2 * multiplier) - 4;
+				sprite.height = (int)(areas[i].extents.y * 2 * multiplier) - 4;
 				_rooms.Add(temp.GetComponent<MapRoomUI>());
 			}
 

@@ -635,7 +635,7 @@ public class SavedData
 		var tempString = Saver.LoadString (WORLDS_UNLOCKED, string.Empty);
 
 		for (int i = 0; i < worldIDs.Length; i++) {
-			if (tempString.Contains (worldIDs [i]))
+			if ((tempString + ",").Contains ("," + worldIDs [i] + ","))
 				continue;
 			
 			tempString += "," + worldIDs [i];
@@ -662,7 +662,7 @@ public class SavedData
 		var tempString = Saver.LoadString (LEVELS_UNLOCKED, string.Empty);
 
 		for (int i = 0; i < levelIDs.Length; i++) {
-			if (tempString.Contains (levelIDs [i]))
+			if ((tempString + ",").Contains ("," + levelIDs [i] + ","))
 				continue;
 
 			tempString += "," + levelIDs [i];
@@ -684,7 +684,7 @@ public class SavedData
 
 	public static void AddNewProjectile (string projectileID)
 	{
-		if (projectilesStr.Contains (projectileID))
+		if (projectiles.Contains (projectileID))
 			return;
 
 		var current = Saver.LoadString ( PROJECTILE_UNLOCKED, string.Empty);

@@ -91,7 +91,7 @@ public class ShopManager : NB_Singleton<ShopManager>
 			GameObject itemClone = GameObject.Instantiate(itemShop) as GameObject;
 			itemClone.GetComponent<ItemShop>().Initialize(entity.referenceId, entity.name, entity.price, entity.spriteName, entity.isDefault);
 			itemClone.transform.parent = itemGrid;
-			itemClone.transform.localScale = Vector2.one;
+			itemClone.transform.localScale = Vector3.one;
 			itemClone.transform.localPosition = Vector3.zero;
 			itemClone.SetActive(true);
 			_items.Add(itemClone.GetComponent<ItemShop>());

@@ -105,7 +105,8 @@ public class OnlineTests
         Pass(2, 30f);
         SavedData.totalCoin = 345;
         SavedData.healthPointLevel = 2;
-        SavedData.AddNewProjectile("Shuriken");
+        SavedData.AddNewProjectile("weapon_10");
+        SavedData.AddNewProjectile("weapon_1");
         GameSparksController.SubmitRecord();
         GameSparksController.SaveCurrentUserData();
         TestGame.Frames(2);
@@ -121,7 +122,8 @@ public class OnlineTests
         Assert.Equal(board[1].userId, cloud.playerID);
         Assert.Equal(345, cloud.gold);
         Assert.Equal(2, cloud.healthPointLevel);
-        Assert.Equal(new[] { "Shuriken" }, cloud.unlockedWeapons.GetStringList("weapons"));
+        Assert.Equal(new[] { "weapon_10", "weapon_1" }, cloud.unlockedWeapons.GetStringList("weapons"));
+        Assert.Equal(60.0, cloud.totalTime);
         Assert.Equal(SavedData.levelsPassed, cloud.passedLevels.GetStringList("maps"));
         Assert.Equal(30.0, cloud.records.GetNumber(LevelData.WORLDS[1].levels[1].levelID));
         Assert.Empty(Engine.Errors);
@@ -183,6 +185,11 @@ public class OnlineTests
             EVENT.EventPlayerHadNewRecord(null, new PlayerHadNewRecordEventArgs { newRecord = 20f });
             TestGame.Frames(2);
             Assert.False(SavedData.submitedNewRecord);
+            GSResult loaded = null, changed = null;
+            GameSparksController.LoadCurrentPlayerData((result, data) => loaded = result);
+            GameSparksController.ChangePassword(result => changed = result, "new");
+            TestGame.Frames(2);
+            Assert.False(loaded.isSucessed || changed.isSucessed);
 
             // Up when the screen opens, lost before the login answers.
             Fresh();
