@@ -25,7 +25,7 @@ public class BossTests
         TestGame.Seconds(3);
     }
 
-    // As a player: walks at the boss, firing, until it dies.
+    // As a player: walks at the boss, firing, until it dies (jumping now and then at a boss pushed up above his throws).
     static void Fight(EnemyMain boss)
     {
         Input.SetAxis("Fire1", 1f);
@@ -33,9 +33,11 @@ public class BossTests
         {
             float dx = boss.transform.position.x - Hero.position.x;
             Input.SetAxis("Horizontal", Math.Abs(dx) > 3f ? Math.Sign(dx) : 0f);
+            Input.SetAxis("Jump", i % 10 == 9 && boss.transform.position.y > 2.5f ? 1f : 0f);
             TestGame.Seconds(0.1f);
         }
         Input.SetAxis("Fire1", 0f);
+        Input.SetAxis("Jump", 0f);
         Input.SetAxis("Horizontal", 0f);
         Assert.Equal(EnemyState.DEAD, boss.GetState());
     }
