@@ -33,7 +33,7 @@ namespace RC2
 
         internal float GetHP(int level)
         {
-            return this.basicHP + level * this.basicHP;
+            return this.basicHP + level * this.healthPointLevelRate * this.basicHP;
         }
 
         internal float GetMinDamage(int level)
