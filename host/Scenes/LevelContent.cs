@@ -172,7 +172,7 @@ public static partial class Scenes
         return go;
     }
 
-    // The finder's box, given by its half size; the script halves the bound's extents, so they are stored doubled.
+    // The finder's box, given by its half size.
     static void SquareFinder(GameObject go, float x, float y, float halfWidth, float halfHeight)
     {
         Make.Add<TargetFinderBySquare>(go, ("searchingBound", new Bounds(new Vector3(x, y), new Vector3(halfWidth * 2f, halfHeight * 2f))));
