@@ -17,7 +17,7 @@ namespace RC2
 
         internal void Initialize()
         {
-            var areaBorder = GameObject.FindGameObjectsWithTag("Area Boundary");
+            var areaBorder = GameObject.FindGameObjectsWithTag(Tag.AREA_BOUNDAY);
             for (int i = 0; i < areaBorder.Length; i++)
             {
                 this._boxColliders.Add(areaBorder[i].GetComponent<BoxCollider2D>());

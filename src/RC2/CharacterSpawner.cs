@@ -11,7 +11,7 @@ namespace RC2
 
         internal void Initialize()
         {
-            var enterDoor = GameObject.FindGameObjectWithTag("Enter Door");
+            var enterDoor = GameObject.FindGameObjectWithTag(Tag.ENTER_DOOR);
             if(enterDoor == null)
             {
                 Debug.Log("Could not find enter door");
