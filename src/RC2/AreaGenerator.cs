@@ -40,10 +40,10 @@ namespace RC2
                     break;
                 yield return null;
 
-                // Random.Range with ints excludes the upper bound, so ira is 0..99. Only 81..99
+                // Random.Range with ints excludes the upper bound, so roll is 0..99. Only 81..99
                 // pass, which gives about a 19% chance per normal room to try a quest room.
-                int ira = Random.Range(0, 100);
-                if (ira > 80)
+                int roll = Random.Range(0, 100);
+                if (roll > 80)
                 {
                     if (_validAreas.FindAll(m => m.areaType == AreaType.QUEST_AREA).Count < questAreaNumber)
                     {
@@ -68,9 +68,8 @@ namespace RC2
             int index = 0;
             var area = Instantiate(areas[index].area);
             AreaEntity liveArea = DuplicateAreaDataToLive(areas[index], area.gameObject);
-            AreaController ac = liveArea.areaController;
             // The entry room starts with one open joint, and growth continues only from it.
-            List<AreaJointController> joints = ac.ActiveRandomJoints(1, true, null);
+            List<AreaJointController> joints = liveArea.areaController.ActiveRandomJoints(1, true, null);
 
             area.name = string.Format("{0}_{1}", liveArea.name, _validAreas.Count);
             for (int i = 0; i < joints.Count; i++)
@@ -100,14 +99,14 @@ namespace RC2
                 Debug.Log("There is no free joint");
                 return false;
             }
-            bool overlap = false;
+            bool done = false;
 
-            // overlap is set to true at the start of each pass. The loop repeats only when every
+            // done is set to true at the start of each pass. The loop repeats only when every
             // candidate failed on this joint and another free joint remains (see the check near
             // the end).
-            while (overlap == false)
+            while (done == false)
             {
-                overlap = true;
+                done = true;
                 JointPoint jt = freeJoint[index];
                 // The new room needs a doorway facing back toward jt, so the opposite direction is
                 // used.
@@ -247,7 +246,7 @@ namespace RC2
                             if (index < freeJoint.Count)
                             {
                                 Debug.Log("Choose another free joint");
-                                overlap = false;
+                                done = false;
                             }
                             jt.joint.Close();
                         }
@@ -258,24 +257,24 @@ namespace RC2
                         // and joints.Count - 1 further random doorways, because the int Range
                         // excludes the max. For example, 4 joints give 1 to 3.
                         jt.isJoined = true;
-                        JointPoint at = new JointPoint();
-                        at.areaController = liveArea.areaController;
-                        at.areaWidth = liveArea.width;
-                        at.areaHeight = liveArea.height;
-                        at.joint = sort_neighbours[jdx];
-                        at.isJoined = true;
-                        _allJoints.Add(at);
+                        JointPoint newJt = new JointPoint();
+                        newJt.areaController = liveArea.areaController;
+                        newJt.areaWidth = liveArea.width;
+                        newJt.areaHeight = liveArea.height;
+                        newJt.joint = sort_neighbours[jdx];
+                        newJt.isJoined = true;
+                        _allJoints.Add(newJt);
                         int numberOpenJoint = Random.Range(1, liveArea.areaController.joints.Count);
                         List<AreaJointController> ajts = liveArea.areaController.ActiveRandomJoints(numberOpenJoint, false, new List<JointDirection>());
                         for (int i = 0; i < ajts.Count; i++)
                         {
-                            at = new JointPoint();
-                            at.areaController = liveArea.areaController;
-                            at.areaWidth = liveArea.width;
-                            at.areaHeight = liveArea.height;
-                            at.joint = ajts[i];
-                            at.isJoined = false;
-                            _allJoints.Add(at);
+                            newJt = new JointPoint();
+                            newJt.areaController = liveArea.areaController;
+                            newJt.areaWidth = liveArea.width;
+                            newJt.areaHeight = liveArea.height;
+                            newJt.joint = ajts[i];
+                            newJt.isJoined = false;
+                            _allJoints.Add(newJt);
                         }
                         _validAreas.Add(liveArea);
                     }
