@@ -124,7 +124,7 @@ public class GameSparksController
         GSRequestData eventData = new GSRequestData();
         eventData.Add("tutorial", SavedData.tutorial);
         eventData.AddNumber("totalChest", SavedData.totalChests);
-        eventData.AddNumber("version", 1.303f);
+        eventData.AddNumber("version", DefaultSetting.currentVersion);
 
 
         new LogEventRequest().SetEventKey("SAVE_CURRENT_PLAYER_DATA")

@@ -88,7 +88,7 @@ public class ShopManager : NB_Singleton<ShopManager>
 		for (int i = 0; i < itemCollection.shopItems.Count; i++)
 		{
 			ShopItemEntity entity = itemCollection.shopItems[i];
-			GameObject itemClone = GameObject.Instantiate(itemShop) as GameObject;
+			GameObject itemClone = GameObject.Instantiate(itemShop);
 			itemClone.GetComponent<ItemShop>().Initialize(entity.referenceId, entity.name, entity.price, entity.spriteName, entity.isDefault);
 			itemClone.transform.parent = itemGrid;
 			itemClone.transform.localScale = Vector3.one;

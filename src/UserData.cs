@@ -87,8 +87,7 @@ public class UserData
 
         if (records != null)
         {
-          IDictionary<string, object> baseData = records.BaseData;
-		  foreach (var item in baseData)
+		  foreach (var item in records.BaseData)
 		  {
 			  SavedData.SaveRecordTime(item.Key, System.Convert.ToDouble(item.Value.ToString()));
 		  }
