@@ -168,8 +168,8 @@ public class SavedData
 	public static List<string> worldsUnlocked
 	{
 		get {
-			var tempList = Saver.LoadString ( WORLDS_UNLOCKED, string.Empty);
-			var arraySplited = tempList.Split ( new char[]{ ',' });
+			var listStr = Saver.LoadString ( WORLDS_UNLOCKED, string.Empty);
+			var arraySplited = listStr.Split ( new char[]{ ',' });
 			var list = new List<string> ( arraySplited);
 			list.Remove( list.Find(m => m.Length == 0 ));
 
@@ -189,8 +189,8 @@ public class SavedData
 	public static List<string> levelsUnlocked
 	{
 		get {
-			var tempList = Saver.LoadString ( LEVELS_UNLOCKED, string.Empty);
-			var arraySplited = tempList.Split ( new char[]{ ',' });
+			var listStr = Saver.LoadString ( LEVELS_UNLOCKED, string.Empty);
+			var arraySplited = listStr.Split ( new char[]{ ',' });
 			var list = new List<string> ( arraySplited);
 			list.Remove( list.Find(m => m.Length == 0 ));
 
@@ -210,8 +210,8 @@ public class SavedData
 	public static List<string> levelsPassed
 	{
 		get {
-			var tempList = Saver.LoadString ( LEVELS_PASSED, string.Empty);
-			var arraySplited = tempList.Split ( new char[]{ ',' });
+			var listStr = Saver.LoadString ( LEVELS_PASSED, string.Empty);
+			var arraySplited = listStr.Split ( new char[]{ ',' });
 			var list = new List<string> ( arraySplited);
 			list.Remove( list.Find(m => m.Length == 0 ));
 			return list;
@@ -438,8 +438,8 @@ public class SavedData
 
 	public static List<string> projectiles {
 		get {
-			var tempList = Saver.LoadString ( PROJECTILE_UNLOCKED, string.Empty);
-			var arraySplited = tempList.Split ( new char[]{ ','});
+			var listStr = Saver.LoadString ( PROJECTILE_UNLOCKED, string.Empty);
+			var arraySplited = listStr.Split ( new char[]{ ','});
 			var list = new List<string> ( arraySplited);
 			list.Remove( list.Find(m => m.Length == 0 ));
 
@@ -529,8 +529,8 @@ public class SavedData
 	/// </summary>
 	public static List<string> achievements {
 		get {
-			var tempList = Saver.LoadString ( ACHIEVEMENTS, string.Empty);
-			var arraySplited = tempList.Split ( new char[]{ ',' });
+			var listStr = Saver.LoadString ( ACHIEVEMENTS, string.Empty);
+			var arraySplited = listStr.Split ( new char[]{ ',' });
 			var list = new List<string> ( arraySplited);
 			list.Remove ( list.Find ( m => m.Length == 0));
 
@@ -695,15 +695,15 @@ public class SavedData
 
 	public static GameObject GetCurrentProjectile()
 	{
-		var tempGO = Resources.Load<GameObject> ("Projectiles/" + currentProjectile);
-		if (tempGO == null)
+		var projectile = Resources.Load<GameObject> ("Projectiles/" + currentProjectile);
+		if (projectile == null)
 		{
 			currentProjectile = SavedData.DEFAUL_PROJECTILE;
 			SavedData.AddNewProjectile (SavedData.DEFAUL_PROJECTILE);
-			tempGO = Resources.Load<GameObject> ("Projectiles/" + DEFAUL_PROJECTILE);
+			projectile = Resources.Load<GameObject> ("Projectiles/" + DEFAUL_PROJECTILE);
 		}
 		
-		return tempGO;
+		return projectile;
 	}
 
 	public static void AddAchievementUnlocked (string key)
