@@ -34,9 +34,8 @@ public class CharacterDuck : CharacterBehaviour {
 			changeHeight  = this.boxCollider2d.size.y - 2 * (this._boxColliderOffset.y - changeCenterY);
 
 			NB_Singleton<CameraFollow>.Instance.enableDuckingCamera = true;
-			var temp = rigidbody2d.velocity;
 			// Ducking stops horizontal motion but keeps vertical speed.
-			rigidbody2d.velocity = new Vector2(0f, temp.y);
+			rigidbody2d.velocity = new Vector2(0f, rigidbody2d.velocity.y);
 			rigidbody2d.AddForce(Vector2.zero);
 		} else {
 			NB_Singleton<CameraFollow>.Instance.enableDuckingCamera = false;

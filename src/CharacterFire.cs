@@ -67,7 +67,7 @@ public class CharacterFire : CharacterBehaviour {
 				// The template is deactivated so the clone is created inactive and wakes only
 				// after SetStartPosition and enabling. The template is reactivated afterwards.
 				this._currentProjectile.SetActive(false);
-				GameObject go = Instantiate(_currentProjectile, pos, Quaternion.identity ) as GameObject; 
+				GameObject go = Instantiate(_currentProjectile, pos, Quaternion.identity ); 
 				go.GetComponent<CharacterProjectile>().SetStartPosition(pos);
 				go.GetComponent<CharacterProjectile>().enabled = true;
 				_listProjecttile.Add(go);

@@ -129,7 +129,7 @@ public class CharacterProjectile : MonoBehaviour
     /// </summary>
     internal void SetStartPosition(Vector3 startPos)
     {
-        this.startPostion = (Vector2)startPos;
+        this.startPostion = startPos;
     }
 
     #endregion

@@ -9,8 +9,7 @@ public class MoveWithPlatform : CharacterBehaviour
         // MovingPlatform.
         if (!object.ReferenceEquals(collisionState.onMovingPlatform.collider, null) && !InputManager.B_CLICKED && !InputManager.LEFT_CLICKED && !InputManager.RIGHT_CLICKED)
         {
-            var velocity = collisionState.onMovingPlatform.collider.GetComponent<MovingPlatform>().velocity;
-            rigidbody2d.velocity = velocity;
+            rigidbody2d.velocity = collisionState.onMovingPlatform.collider.GetComponent<MovingPlatform>().velocity;
         }
     }
 }

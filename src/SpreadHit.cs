@@ -33,7 +33,7 @@ public class SpreadHit : EnemyProjecttile
 		base.Fire ();
 
 		Vector3 dir = (CharacterManager.Instance.transform.position - this.transform.position);
-		dir = dir.normalized;;
+		dir = dir.normalized;
 
 		var diff = CharacterManager.Instance.transform.position - this.transform.position;
 		diff.Normalize ();
