@@ -38,14 +38,14 @@ public class Chakram : CharacterProjectile
 
 
 
-        var _path = new Vector3[4];
-        _path[0] = startPostion;
+        var pathPoints = new Vector3[4];
+        pathPoints[0] = startPostion;
         // Control points lie evenly on a straight line: an offset of (6, 0) gives x = 0, 2, 4, 6.
-        _path[1] = new Vector3(startPostion.x + _offsetDistance.x * 1 / 3, startPostion.y + _offsetDistance.y * 1 / 3);
-        _path[2] = new Vector3(startPostion.x + _offsetDistance.x * 2 / 3, startPostion.y + _offsetDistance.y * 2 / 3);
-        _path[3] = new Vector3(startPostion.x + _offsetDistance.x * 3 / 3, startPostion.y + _offsetDistance.y * 3 / 3);
-        var path = new LTBezierPath(_path);
-        _startDistance = Vector3.Distance(startPostion, _path[3]);
+        pathPoints[1] = new Vector3(startPostion.x + _offsetDistance.x * 1 / 3, startPostion.y + _offsetDistance.y * 1 / 3);
+        pathPoints[2] = new Vector3(startPostion.x + _offsetDistance.x * 2 / 3, startPostion.y + _offsetDistance.y * 2 / 3);
+        pathPoints[3] = new Vector3(startPostion.x + _offsetDistance.x * 3 / 3, startPostion.y + _offsetDistance.y * 3 / 3);
+        var path = new LTBezierPath(pathPoints);
+        _startDistance = Vector3.Distance(startPostion, pathPoints[3]);
         // Outbound time is distance / speed, e.g. 6 / 12 = 0.5 s, with animator speed 1 + 0.5 =
         // 1.5.
         _animator.speed = 1 + _startDistance / speed;

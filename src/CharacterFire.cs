@@ -18,9 +18,9 @@ public class CharacterFire : CharacterBehaviour {
 	void Start() {
 		this._duck = GetComponent<CharacterDuck>();
 		this._currentProjectile = SavedData.GetCurrentProjectile();
-		ProjectileEntity _projectileEntity = this.projectileCollection.projectiles.Find( m => m.id == SavedData.currentProjectile );
-		this._rate = _projectileEntity.rate;
-		this._poolQuantity = _projectileEntity.poolQuantity;
+		ProjectileEntity projectileEntity = this.projectileCollection.projectiles.Find( m => m.id == SavedData.currentProjectile );
+		this._rate = projectileEntity.rate;
+		this._poolQuantity = projectileEntity.poolQuantity;
 	}
 
 	void Update() {

@@ -66,14 +66,14 @@ public class CharacterProjectile : MonoBehaviour
     {
         // Find returns the first entry with a matching id. That id must exist, since its fields
         // are read at once.
-        var EntityData = projectileCollection.projectiles.Find(m => m.id == this.id);
-        this.poolQuantity = EntityData.poolQuantity;
-        this.damage = EntityData.damage;
-        this.speed = EntityData.speed;
-        this.range = EntityData.range;
-        this.rate = EntityData.rate;
-        this.fireSFX = EntityData.fireClip;
-        this.hitSFX = EntityData.hitClip;
+        var entityData = projectileCollection.projectiles.Find(m => m.id == this.id);
+        this.poolQuantity = entityData.poolQuantity;
+        this.damage = entityData.damage;
+        this.speed = entityData.speed;
+        this.range = entityData.range;
+        this.rate = entityData.rate;
+        this.fireSFX = entityData.fireClip;
+        this.hitSFX = entityData.hitClip;
 
     }
 

@@ -47,20 +47,20 @@ IEnumerator FlowerFire() {
 	aimRoot.rotation = Quaternion.Euler (0f, 0f, rot_z);
 
 	for (int i = 0; i < numberOfPieces; i++) {
-		var temp = NB_Singleton <EnemyProjectileManager>.Instance.GetAvailableEP (subProjectileId);
+		var piece = NB_Singleton <EnemyProjectileManager>.Instance.GetAvailableEP (subProjectileId);
 
-		if (temp != null) {
+		if (piece != null) {
 		
-			temp.dataObj.projectile.transform.rotation = Quaternion.Euler (0f, 0f, rot_z);
-			temp.dataObj.projectile.transform.position = this.transform.parent.position;
-			temp.dataObj.projectile.SetActive (true);
+			piece.dataObj.projectile.transform.rotation = Quaternion.Euler (0f, 0f, rot_z);
+			piece.dataObj.projectile.transform.position = this.transform.parent.position;
+			piece.dataObj.projectile.SetActive (true);
 
-			temp.isUsing = true;
+			piece.isUsing = true;
 			rot_z += 25f;
 			aimRoot.rotation = Quaternion.Euler (0f, 0f, rot_z);
 			dir = aimPoint.TransformPoint (Vector3.zero) - aimRoot.TransformPoint (Vector3.zero);
 			dir = dir.normalized;
-			temp.dataObj.projectile.GetComponent<Rigidbody2D> ().AddForce (dir * speed);
+			piece.dataObj.projectile.GetComponent<Rigidbody2D> ().AddForce (dir * speed);
 			yield return new WaitForSeconds (delayEachPiece);
 		} 
 		yield return null;

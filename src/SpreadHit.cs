@@ -76,18 +76,18 @@ public class SpreadHit : EnemyProjecttile
 		dir = dir.normalized;
 
 		for (int i = 0; i < numberOfPieces; i++) {
-			var temp = NB_Singleton<EnemyProjectileManager>.Instance.GetAvailableEP (subProjectileId);
+			var piece = NB_Singleton<EnemyProjectileManager>.Instance.GetAvailableEP (subProjectileId);
 
-			if (temp != null) {
+			if (piece != null) {
 				aimRoot.rotation = Quaternion.Euler (0f, 0f, angle);
 				dir = aimPoint.TransformPoint (Vector3.zero) - aimRoot.TransformPoint (Vector3.zero);
 				dir = dir.normalized;
-				temp.dataObj.projectile.transform.rotation = aimRoot.rotation;
-				temp.dataObj.projectile.transform.position = this.transform.position;
-				temp.dataObj.projectile.SetActive (true);
-				temp.isUsing = true;
+				piece.dataObj.projectile.transform.rotation = aimRoot.rotation;
+				piece.dataObj.projectile.transform.position = this.transform.position;
+				piece.dataObj.projectile.SetActive (true);
+				piece.isUsing = true;
 				angle += 25f;
-				temp.dataObj.projectile.GetComponent<Rigidbody2D> ().AddForce (dir * speedOfPieces);
+				piece.dataObj.projectile.GetComponent<Rigidbody2D> ().AddForce (dir * speedOfPieces);
 				yield return null;
 			} 
 

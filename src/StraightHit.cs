@@ -21,9 +21,9 @@ public class StraightHit : EnemyProjecttile
 	protected override void Fire() {
 		base.Fire ();
 
-		var direction = (Vector2)CharacterManager.Instance.transform.position;
+		var heroPosition = CharacterManager.Instance.transform.position;
 		Vector2 shootingDirection = Vector2.left;
-		if(direction.x > transform.position.x)
+		if(heroPosition.x > transform.position.x)
 			shootingDirection = Vector2.right;	
 		 
 		rigidBody2d.AddForce(shootingDirection * speed);
