@@ -46,7 +46,7 @@ public class SpreadHit : EnemyProjecttile
 	}
 
 	protected override void OnTriggerEnter2D(Collider2D other) {
-		if (other.CompareTag ("Player")) {
+		if (other.CompareTag (Tag.PLAYER)) {
 
 			CharacterIsHitEventArgs args = new CharacterIsHitEventArgs {
 				obj = this.gameObject,
