@@ -45,12 +45,12 @@ public static class EVENT
         OnSceneLoaded(sceneName);
     }
 
-    public static void EventCharacterStateChanged(object e, CharacterStateChangedEventArgs eventArgs){
-        OnCharacterStateChanged(e, eventArgs);
+    public static void EventCharacterStateChanged(object sender, CharacterStateChangedEventArgs eventArgs){
+        OnCharacterStateChanged(sender, eventArgs);
     }
 
-    public static void EventCharacterIsHit(object e, CharacterIsHitEventArgs evenArgs){
-        OnCharacterIsHit(e, evenArgs);
+    public static void EventCharacterIsHit(object sender, CharacterIsHitEventArgs evenArgs){
+        OnCharacterIsHit(sender, evenArgs);
     }
 
     public static void EventCharacterHPChanged(int hp, int maxHp){
@@ -77,12 +77,12 @@ public static class EVENT
         OnDisableEnemyHealthBar();
     }
 
-    public static void EventKeyNumberChanged(object e, KeyNumberChangedEventArgs eventArgs){
-        OnKeyNumberChanged(e, eventArgs);
+    public static void EventKeyNumberChanged(object sender, KeyNumberChangedEventArgs eventArgs){
+        OnKeyNumberChanged(sender, eventArgs);
     }
 
-    public static void EventLevelStateChanged(object e, LevelStateChangedEventArgs evenArgs){
-        OnLevelStateChanged(e, evenArgs);
+    public static void EventLevelStateChanged(object sender, LevelStateChangedEventArgs evenArgs){
+        OnLevelStateChanged(sender, evenArgs);
     }
 
     public static void EventEnteredNextLevelDoor(){
@@ -141,11 +141,11 @@ public static class EVENT
         OnUnlockAchievment(key);
     }
 
-    public static void EventPlayerConnected(object e, PlayerConnectedEventArgs evenArgs){
-        OnPlayerConnected(e, evenArgs);
+    public static void EventPlayerConnected(object sender, PlayerConnectedEventArgs evenArgs){
+        OnPlayerConnected(sender, evenArgs);
     }
 
-    public static void EventPlayerHadNewRecord(object e, PlayerHadNewRecordEventArgs evenArgs){
-        OnPlayerHadNewRecord(e, evenArgs);
+    public static void EventPlayerHadNewRecord(object sender, PlayerHadNewRecordEventArgs evenArgs){
+        OnPlayerHadNewRecord(sender, evenArgs);
     }
 }

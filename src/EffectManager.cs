@@ -168,14 +168,14 @@ public class EffectManager : NB_Singleton<EffectManager>
         {
             if (id == effectCollection.effects[i].id)
             {
-                EffectEntity de = new EffectEntity(effectCollection.effects[i]);
-                GameObject bullet = Instantiate(effectCollection.effects[i].effect);
-                bullet.transform.parent = transform;
-                bullet.name = de.id + " #" + _count;
+                EffectEntity entity = new EffectEntity(effectCollection.effects[i]);
+                GameObject effectObject = Instantiate(effectCollection.effects[i].effect);
+                effectObject.transform.parent = transform;
+                effectObject.name = entity.id + " #" + _count;
                 _count++;
-                de.effect = bullet;
+                entity.effect = effectObject;
 
-                Fish<EffectEntity> fish = new Fish<EffectEntity>(de, false);
+                Fish<EffectEntity> fish = new Fish<EffectEntity>(entity, false);
                 fxPool.Add(fish);
 
                 return fish;

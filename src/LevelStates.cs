@@ -9,11 +9,11 @@ public struct LevelStates
             if (_state != value)
             {
                 _state = value;
-                LevelStateChangedEventArgs eva = new LevelStateChangedEventArgs
+                LevelStateChangedEventArgs args = new LevelStateChangedEventArgs
                 {
                     levelState = value,
                 };
-                EVENT.EventLevelStateChanged(null, eva);
+                EVENT.EventLevelStateChanged(null, args);
             }
         }
     }

@@ -93,12 +93,12 @@ public class MovingSaw : MoveableTrap
 
         var cDis = Vector3.Distance(startPosition, transform.position);
 
-        var bool1 = Physics2D.CircleCast(transform.position, collisionRadius, inputCheckVector * _direction, 0, collisionLayer);
+        var hitObstacle = Physics2D.CircleCast(transform.position, collisionRadius, inputCheckVector * _direction, 0, collisionLayer);
 
         cDis *= -_direction;
         if (cDis >= rightEdge && cDis >= 0 ||
             cDis <= leftEdge && cDis <= 0 ||
-            bool1)
+            hitObstacle)
         {
             ChangeDirection();
         }

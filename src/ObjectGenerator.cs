@@ -52,15 +52,15 @@ public class ObjectGenerator : NB_Singleton<ObjectGenerator>
 		// Tiến hành đặt
 		for (int i = 0; i < _numberOfKeys; i++)
 		{
-			GameObject temp = Instantiate(_key, pickedPositions[i].transform.position, Quaternion.identity) as GameObject;
-			_keysList.Add(temp.GetComponent<Key>());
+			GameObject key = Instantiate(_key, pickedPositions[i].transform.position, Quaternion.identity) as GameObject;
+			_keysList.Add(key.GetComponent<Key>());
 		}
 
 		// Thông báo đã generate các key
-		KeyNumberChangedEventArgs tmp = new KeyNumberChangedEventArgs();
-		tmp.remainNumber = GetRemainKeysNumber();
-		tmp.keyList = _keysList;
-		EVENT.EventKeyNumberChanged(this, tmp);
+		KeyNumberChangedEventArgs args = new KeyNumberChangedEventArgs();
+		args.remainNumber = GetRemainKeysNumber();
+		args.keyList = _keysList;
+		EVENT.EventKeyNumberChanged(this, args);
 	}
 
 	void RegenerateKeys()
@@ -76,10 +76,10 @@ public class ObjectGenerator : NB_Singleton<ObjectGenerator>
 			_keysList[i].freeKey = false;
 			_keysList[i].gameObject.SetActive(true);
 		}
-		KeyNumberChangedEventArgs temp = new KeyNumberChangedEventArgs();
-		temp.remainNumber = GetRemainKeysNumber();
-		temp.keyList = _keysList;
-		EVENT.EventKeyNumberChanged(this, temp);
+		KeyNumberChangedEventArgs args = new KeyNumberChangedEventArgs();
+		args.remainNumber = GetRemainKeysNumber();
+		args.keyList = _keysList;
+		EVENT.EventKeyNumberChanged(this, args);
 	}
 
 	int GetRemainKeysNumber()
@@ -133,16 +133,16 @@ public class ObjectGenerator : NB_Singleton<ObjectGenerator>
 				{
 					if (random < treasures[j].rate)
 					{
-						GameObject temp = Instantiate(treasures[j].treasure, pickedPositions[i].transform.position, Quaternion.identity) as GameObject;
-						_treasureList.Add(temp);
+						GameObject treasure = Instantiate(treasures[j].treasure, pickedPositions[i].transform.position, Quaternion.identity) as GameObject;
+						_treasureList.Add(treasure);
 						break;
 					}
 				}
 			}
 			else
 			{
-				GameObject temp = Instantiate(coin, pickedPositions[i].transform.position, Quaternion.identity) as GameObject;
-				_treasureList.Add(temp);
+				GameObject coinObject = Instantiate(coin, pickedPositions[i].transform.position, Quaternion.identity) as GameObject;
+				_treasureList.Add(coinObject);
 			}
 		}
 	}
@@ -202,10 +202,10 @@ public class ObjectGenerator : NB_Singleton<ObjectGenerator>
 			}
 		}
 
-		KeyNumberChangedEventArgs tmp = new KeyNumberChangedEventArgs();
-		tmp.remainNumber = GetRemainKeysNumber();
-		tmp.keyList = _keysList;
-		EVENT.EventKeyNumberChanged(this, tmp);
+		KeyNumberChangedEventArgs args = new KeyNumberChangedEventArgs();
+		args.remainNumber = GetRemainKeysNumber();
+		args.keyList = _keysList;
+		EVENT.EventKeyNumberChanged(this, args);
 	}
 
 	private void EVENT_OnCreatedMap()
@@ -225,10 +225,10 @@ public class ObjectGenerator : NB_Singleton<ObjectGenerator>
 	internal void DisableKey(GameObject key)
 	{
 		key.SetActive(false);
-		KeyNumberChangedEventArgs tmp = new KeyNumberChangedEventArgs();
-		tmp.remainNumber = GetRemainKeysNumber();
-		tmp.keyList = _keysList;
-		EVENT.EventKeyNumberChanged(this, tmp);
+		KeyNumberChangedEventArgs args = new KeyNumberChangedEventArgs();
+		args.remainNumber = GetRemainKeysNumber();
+		args.keyList = _keysList;
+		EVENT.EventKeyNumberChanged(this, args);
 	}
 
 	internal int GetPureCoinNumber()
@@ -267,10 +267,10 @@ public class ObjectGenerator : NB_Singleton<ObjectGenerator>
 			{
 				if (_keysList[i].freeKey)
 				{
-					float temp = Vector2.Distance(_keysList[i].transform.position, CharacterManager.Instance.transform.position);
-					if (temp > longest)
+					float distance = Vector2.Distance(_keysList[i].transform.position, CharacterManager.Instance.transform.position);
+					if (distance > longest)
 					{
-						longest = temp;
+						longest = distance;
 						index = i;
 					}
 

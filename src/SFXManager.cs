@@ -38,7 +38,7 @@ public class SFXManager : NB_Singleton<SFXManager>
 	// Use this for initialization
 	void Start()
 	{
-		EnableSFX(SavedData.muteSFX);
+		MuteSFX(SavedData.muteSFX);
 		EVENT.OnLevelStateChanged+= EVENT_OnLevelStateChanged;
 	}
 
@@ -46,7 +46,7 @@ public class SFXManager : NB_Singleton<SFXManager>
 	{
 		EVENT.OnLevelStateChanged -= EVENT_OnLevelStateChanged;
 	}
-	public void EnableSFX(bool mute)
+	public void MuteSFX(bool mute)
 	{
 		characterSFXSource.mute = mute;
 		characterProjecttileSFXSource.mute = mute;
