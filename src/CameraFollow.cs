@@ -100,7 +100,6 @@ public class CameraFollow : NB_Singleton<CameraFollow>
         _defaultOffset = offset;
         _duckingOffset = new Vector2(_defaultOffset.x, _defaultOffset.y - 2.5f);
         _cameraBound = GetComponent<Camera>().OrthographicBounds();
-        var viewportYpos = GetComponent<Camera>().rect.y;
         var viewportHeight = GetComponent<Camera>().rect.height;
         _cameraBound.extents = new Vector3(_cameraBound.extents.x * (1 / viewportHeight), _cameraBound.extents.y);
 

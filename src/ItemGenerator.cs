@@ -56,10 +56,10 @@ public class ItemGenerator : MonoBehaviour {
 
                 } else if(random >= 8) {
                     new System.Random().Shuffle(healItems);
-                    item = Instantiate (healItems[0], position, Quaternion.identity) as GameObject;
+                    item = Instantiate (healItems[0], position, Quaternion.identity);
                     _listHearths.Add (item);
                 } else {
-                    item = Instantiate (coinItem, position, Quaternion.identity) as GameObject;
+                    item = Instantiate (coinItem, position, Quaternion.identity);
                     _listCoins.Add (item);
                 }
                 yield return delay;
@@ -79,7 +79,7 @@ public class ItemGenerator : MonoBehaviour {
                         item.SetActive (true);
                     } else {
                         new System.Random().Shuffle(healItems);
-                        item = Instantiate (healItems[0], position, Quaternion.identity) as GameObject;
+                        item = Instantiate (healItems[0], position, Quaternion.identity);
                         _listHearths.Add (item);
                     }
                 }

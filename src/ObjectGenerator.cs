@@ -52,7 +52,7 @@ public class ObjectGenerator : NB_Singleton<ObjectGenerator>
 		// Tiến hành đặt
 		for (int i = 0; i < _numberOfKeys; i++)
 		{
-			GameObject key = Instantiate(_key, pickedPositions[i].transform.position, Quaternion.identity) as GameObject;
+			GameObject key = Instantiate(_key, pickedPositions[i].transform.position, Quaternion.identity);
 			_keysList.Add(key.GetComponent<Key>());
 		}
 
@@ -133,7 +133,7 @@ public class ObjectGenerator : NB_Singleton<ObjectGenerator>
 				{
 					if (random < treasures[j].rate)
 					{
-						GameObject treasure = Instantiate(treasures[j].treasure, pickedPositions[i].transform.position, Quaternion.identity) as GameObject;
+						GameObject treasure = Instantiate(treasures[j].treasure, pickedPositions[i].transform.position, Quaternion.identity);
 						_treasureList.Add(treasure);
 						break;
 					}
@@ -141,7 +141,7 @@ public class ObjectGenerator : NB_Singleton<ObjectGenerator>
 			}
 			else
 			{
-				GameObject coinObject = Instantiate(coin, pickedPositions[i].transform.position, Quaternion.identity) as GameObject;
+				GameObject coinObject = Instantiate(coin, pickedPositions[i].transform.position, Quaternion.identity);
 				_treasureList.Add(coinObject);
 			}
 		}

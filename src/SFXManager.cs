@@ -56,8 +56,7 @@ public class SFXManager : NB_Singleton<SFXManager>
 
 	void EVENT_OnLevelStateChanged(object sender, LevelStateChangedEventArgs e)
 	{
-		LevelState state = e.levelState;
-		switch (state)
+		switch (e.levelState)
 		{
 			case LevelState.ST_HALF_REPLAYING:
 				characterSFXSource.Stop();

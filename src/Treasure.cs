@@ -32,8 +32,7 @@ public class Treasure : Item {
             _isOpen = true;
             _spriteRenderer.sprite = openSprite;
             if (_coinBagTemp == null) {
-                GameObject coinBagTemp = Instantiate (coinBag, transform.position, transform.rotation) as GameObject;
-                _coinBagTemp = coinBagTemp;
+                _coinBagTemp = Instantiate (coinBag, transform.position, transform.rotation);
             } else {
                 _coinBagTemp.transform.position = transform.position;
                 _coinBagTemp.SetActive (true);
