@@ -30,7 +30,7 @@ public class CheckPoint : MonoBehaviour
 	{
 		if (_isActive)
 			return;
-		if (other.CompareTag("Player"))
+		if (other.CompareTag(Tag.PLAYER))
 		{
 			_isActive = true;
 			text.SetActive(false);

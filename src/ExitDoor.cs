@@ -18,8 +18,8 @@ public class ExitDoor : MonoBehaviour {
         _collider2d.enabled = false;
         _spriteRenderer.sprite = closeSprite;
 
-        _hasBoss = GameObject.FindGameObjectWithTag ("Boss") != null;
-        _hasKey = GameObject.FindGameObjectWithTag ("Key") != null;
+        _hasBoss = GameObject.FindGameObjectWithTag (Tag.BOSS) != null;
+        _hasKey = GameObject.FindGameObjectWithTag (Tag.KEY) != null;
 
         if (_hasKey) {
             EVENT.OnKeyNumberChanged += EVENT_OnKeyNumberChanged;
@@ -44,7 +44,7 @@ public class ExitDoor : MonoBehaviour {
     }
 
     void OnTriggerEnter2D (Collider2D other) {
-        if (other.CompareTag ("Player")) {
+        if (other.CompareTag (Tag.PLAYER)) {
             _spriteRenderer.sprite = openSprite;
             _collider2d.enabled = false;
             NB_Singleton<SFXManager>.Instance.PlayOpenDoorSFX ();

@@ -5,7 +5,7 @@ public class Key : MonoBehaviour {
     public bool freeKey;
 
     public void OnTriggerEnter2D(Collider2D collision) {
-        if (collision.CompareTag ("Player") && CharacterManager.Instance.GetCharState() == CharacterState.ALIVE) {
+        if (collision.CompareTag (Tag.PLAYER) && CharacterManager.Instance.GetCharState() == CharacterState.ALIVE) {
             NB_Singleton<ObjectGenerator>.Instance.DisableKey(gameObject);
             NB_Singleton<SFXManager>.Instance.PlayPickUpKeySFX();
         }

@@ -119,7 +119,7 @@ public class KeyFinder : MonoBehaviour {
         // once and then cached.
         if (e.remainNumber == 0) {
             if (_exitDoor == null) {
-                _exitDoor = GameObject.FindGameObjectWithTag ("Exit Door");
+                _exitDoor = GameObject.FindGameObjectWithTag (Tag.EXIT_DOOR);
             }
 
             _noKey = true;

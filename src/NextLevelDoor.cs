@@ -32,7 +32,7 @@ public class NextLevelDoor : MonoBehaviour {
         _animator.SetInteger ("DoorState", -1);
 
         if (hasBoss) {
-            _boss = GameObject.FindGameObjectWithTag ("Boss");
+            _boss = GameObject.FindGameObjectWithTag (Tag.BOSS);
         }
 
         if (!needKey) {

@@ -210,10 +210,10 @@ public class ObjectGenerator : NB_Singleton<ObjectGenerator>
 
 	private void EVENT_OnCreatedMap()
 	{
-		_keysPostions = GameObject.FindGameObjectsWithTag("Key Position");
-		_exitDoorPostions = GameObject.FindGameObjectsWithTag("Exit Door Position");
-		_enterDoorPositions = GameObject.FindGameObjectsWithTag("Enter Door Position");
-		_treasurePositions = GameObject.FindGameObjectsWithTag("Treasure Position");
+		_keysPostions = GameObject.FindGameObjectsWithTag(Tag.KEY_POSITION);
+		_exitDoorPostions = GameObject.FindGameObjectsWithTag(Tag.EXIT_DOOR_POSITION);
+		_enterDoorPositions = GameObject.FindGameObjectsWithTag(Tag.ENTER_DOOR_POSITION);
+		_treasurePositions = GameObject.FindGameObjectsWithTag(Tag.TREASURE_POSITION);
 
 		GenerateKeys();
 		GenerateDoors();

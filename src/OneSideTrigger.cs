@@ -21,7 +21,7 @@ public class OneSideTrigger : MonoBehaviour {
     }
 
     void OnTriggerEnter2D (Collider2D collision) {
-        if (collision.CompareTag ("Player")) {
+        if (collision.CompareTag (Tag.PLAYER)) {
             if (CharacterManager.Instance.transform.position.y > platformCollider2d.bounds.center.y + platformCollider2d.bounds.extents.y + platformCollider2d.offset.y + 0.4f) {
                 platformCollider2d.enabled = true;
             }
@@ -29,7 +29,7 @@ public class OneSideTrigger : MonoBehaviour {
     }
 
     void OnTriggerExit2D (Collider2D collision) {
-        if (collision.CompareTag ("Player")) {
+        if (collision.CompareTag (Tag.PLAYER)) {
             platformCollider2d.enabled = false;
         }
     }

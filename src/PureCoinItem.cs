@@ -32,7 +32,7 @@ public class PureCoinItem : MonoBehaviour {
         if (_isTaken) {
             return;
         }
-        if (collision.CompareTag ("Player")) {
+        if (collision.CompareTag (Tag.PLAYER)) {
             _isTaken = true;
             spriteRenderer.enabled = true;
 

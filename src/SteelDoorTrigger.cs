@@ -22,7 +22,7 @@ public class SteelDoorTrigger : MonoBehaviour {
     }
 
     void OnTriggerEnter2D (Collider2D other) {
-        if (other.CompareTag ("Player")) {
+        if (other.CompareTag (Tag.PLAYER)) {
             transform.parent.GetComponent<SpriteRenderer>().enabled = true;
             transform.parent.GetComponent<BoxCollider2D>().enabled = true;
             EVENT.EventTrapDoorActived ();

@@ -28,7 +28,7 @@ public class Treasure : Item {
         if (_isOpen) {
             return;
         }
-        if (collision.CompareTag ("Player")) {
+        if (collision.CompareTag (Tag.PLAYER)) {
             _isOpen = true;
             _spriteRenderer.sprite = openSprite;
             if (_coinBagTemp == null) {
