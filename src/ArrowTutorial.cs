@@ -4,7 +4,7 @@ public class ArrowTutorial : MonoBehaviour
 {
     private void OnTriggerEnter2D(Collider2D collision)
     {
-        if (collision.CompareTag("Player"))
+        if (collision.CompareTag(Tag.PLAYER))
         {
             HudTutorial.Instance.EnableTutorialArrow(name);
         }
@@ -12,7 +12,7 @@ public class ArrowTutorial : MonoBehaviour
 
     private void OnTriggerExit2D(Collider2D collision)
     {
-        if (collision.CompareTag("Player"))
+        if (collision.CompareTag(Tag.PLAYER))
         {
             HudTutorial.Instance.DisableTutorialArrow(name);
         }

@@ -4,7 +4,7 @@ public class DoubleJumpTutorial : MonoBehaviour
 {
     private void OnTriggerEnter2D(Collider2D collision)
     {
-        if (collision.CompareTag("Player"))
+        if (collision.CompareTag(Tag.PLAYER))
         {
             HudTutorial.Instance.EnableDoubleJumpWidget();
         }
@@ -12,7 +12,7 @@ public class DoubleJumpTutorial : MonoBehaviour
 
     private void OnTriggerExit2D(Collider2D collision)
     {
-        if (collision.CompareTag("Player"))
+        if (collision.CompareTag(Tag.PLAYER))
         {
             HudTutorial.Instance.DisableDoubleJumpWidget();
         }

@@ -20,7 +20,7 @@ public class ExitTutorialDoor : MonoBehaviour {
     }
 
     void OnTriggerEnter2D (Collider2D other) {
-        if (other.CompareTag ("Player")) {
+        if (other.CompareTag (Tag.PLAYER)) {
             _collider2d.enabled = false;
             _spriteRenderer.sprite = openSprite;
             LevelStates.State = LevelState.COMPLETED;

@@ -220,7 +220,7 @@ public class GUILevelManager : NB_Singleton<GUILevelManager>
             {
             });
         }
-        StartCoroutine(IELoadLevelAsync("StartScreen"));
+        StartCoroutine(IELoadLevelAsync(SceneName.HOME));
     }
 
     public void Replay_Clicked()
@@ -244,7 +244,7 @@ public class GUILevelManager : NB_Singleton<GUILevelManager>
             NB_Singleton<CameraFollow>.Instance.transform.position.y, 0), () =>
             {
                 NB_Singleton<BackgroundMusic>.Instance.bgMusicSource.Stop();
-                StartCoroutine(IELoadLevelAsync("Intro"));
+                StartCoroutine(IELoadLevelAsync(SceneName.INTRO));
             }, true);
         }
         else
@@ -265,7 +265,7 @@ public class GUILevelManager : NB_Singleton<GUILevelManager>
                     }
                     else
                     {
-                        StartCoroutine(IELoadLevelAsync("StartScreen"));
+                        StartCoroutine(IELoadLevelAsync(SceneName.HOME));
                     }
                 }, true);
         }

@@ -676,7 +676,7 @@ public class GUIStartScreen : NB_Singleton<GUIStartScreen>
 
     internal void CheckingDataDone()
     {
-        if (SceneManager.GetActiveScene().name == "StartScreen")
+        if (SceneManager.GetActiveScene().name == SceneName.HOME)
         {
             checkingConnectionPanel.SetActive(false);
 

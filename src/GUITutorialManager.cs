@@ -93,7 +93,7 @@ public class GUITutorialManager : NB_Singleton<GUITutorialManager> {
 						EVENT.EventFinishedTutorial();
                         EVENT.EventUnlockAchivement("GO_TO_CASTLE");
                         SavedData.totalCoin = 100;
-						SceneManager.LoadSceneAsync("StartScreen");
+						SceneManager.LoadSceneAsync(SceneName.HOME);
 					}, true);
 				break;
 		}

@@ -48,11 +48,11 @@ public class IntroUIController : MonoBehaviour
         {
             if(SavedData.tutorial)
             {
-                asyncScene = SceneManager.LoadSceneAsync("StartScreen");
+                asyncScene = SceneManager.LoadSceneAsync(SceneName.HOME);
             }
             else
             {
-                asyncScene = SceneManager.LoadSceneAsync("Tutorial_01_build");
+                asyncScene = SceneManager.LoadSceneAsync(SceneName.TUTORIAL);
             }
             asyncScene.allowSceneActivation = true;
             });

@@ -4,7 +4,7 @@ public class JumpTutorial : MonoBehaviour
 {
     void OnTriggerEnter2D(Collider2D collision)
     {
-        if (collision.CompareTag("Player"))
+        if (collision.CompareTag(Tag.PLAYER))
         {
             NB_Singleton<HudTutorial>.Instance.EnableJumpWidget();
         }
@@ -12,7 +12,7 @@ public class JumpTutorial : MonoBehaviour
 
     void OnTriggerExit2D(Collider2D collision)
     {
-        if(collision.CompareTag("Player"))
+        if(collision.CompareTag(Tag.PLAYER))
         {
             NB_Singleton<HudTutorial>.Instance.DisableJumpWidget();
         }

@@ -4,7 +4,7 @@ public class KeyTutorial : MonoBehaviour
 {
     void OnTriggerEnter2D(Collider2D collision)
     {
-        if (collision.CompareTag("Player"))
+        if (collision.CompareTag(Tag.PLAYER))
         {
             NB_Singleton<HudTutorial>.Instance.EnableKeyWidget();
         }
@@ -12,7 +12,7 @@ public class KeyTutorial : MonoBehaviour
 
     void OnTriggerExit2D(Collider2D collision)
     {
-        if (collision.CompareTag("Player"))
+        if (collision.CompareTag(Tag.PLAYER))
         {
             NB_Singleton<HudTutorial>.Instance.DisableKeyWidget();
         }
