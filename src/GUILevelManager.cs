@@ -278,11 +278,11 @@ public class GUILevelManager : NB_Singleton<GUILevelManager>
 
     private string FormatTime(float time)
     {
-        float temp1 = time / 60;
-        float minuteBuffer = time % 60;
-        float secondBuffer = (time * 100) % 100;
+        float minutes = time / 60;
+        float seconds = time % 60;
+        float hundredths = (time * 100) % 100;
 
-        return string.Format("{0:00}:{1:00}:{2:00}", Math.Floor(temp1), Math.Floor(minuteBuffer), Math.Floor(secondBuffer));
+        return string.Format("{0:00}:{1:00}:{2:00}", Math.Floor(minutes), Math.Floor(seconds), Math.Floor(hundredths));
     }
 
     private void ActiveFirstHalfReplayingEffect()
@@ -380,8 +380,7 @@ public class GUILevelManager : NB_Singleton<GUILevelManager>
         {
             SavedData.AddLevelUnlocked(_nextLevelID);
         }
-        Scene currenScene = SceneManager.GetActiveScene();
-        SavedData.AddLevelPassed(currenScene.name);
+        SavedData.AddLevelPassed(SceneManager.GetActiveScene().name);
         // get the rank
         if (_playingTime < _currentLevel.goldRank)
         {
@@ -579,9 +578,6 @@ public class GUILevelManager : NB_Singleton<GUILevelManager>
 
         while (!ao.isDone)
         {
-            // [0, 0.9] > [0, 1]
-            float progress = Mathf.Clamp01(ao.progress / 0.9f);
-
             yield return null;
         }
     }

@@ -71,7 +71,7 @@ public class WorldBehaviour : MonoBehaviour {
             // Shortcuts
             LevelEntity curLevel   = world.levels [i];
 
-            GameObject levelObject = Instantiate (levelSelectionPrefab) as GameObject;
+            GameObject levelObject = Instantiate (levelSelectionPrefab);
             // The parent is set first so that the scale and position below apply relative to the
             // grid.
             levelObject.transform.parent        = levelGrid;
