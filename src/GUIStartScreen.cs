@@ -384,14 +384,14 @@ public class GUIStartScreen : NB_Singleton<GUIStartScreen>
 
         for (int i=0; i<_openingPanelsList.Count; ++i)
         {
-            GameObject temp = _openingPanelsList[i];
+            GameObject openPanel = _openingPanelsList[i];
 
             _openingPanelsList[i].GetComponent<UITweenController>().DisableManually(() => 
             {
             
             }, () =>
             {
-                temp.SetActive(false);
+                openPanel.SetActive(false);
             }, 0f);
         }
 
@@ -438,20 +438,20 @@ public class GUIStartScreen : NB_Singleton<GUIStartScreen>
 
             for (int i = 0; i < scoreList.Count; ++i)
             {
-                GameObject temp = Instantiate(playerRecordPrefab);
+                GameObject playerRecord = Instantiate(playerRecordPrefab);
 
-                temp.transform.parent = globalRecordGird;
-                temp.transform.localScale = Vector3.one;
-                temp.transform.localPosition = Vector3.zero;
+                playerRecord.transform.parent = globalRecordGird;
+                playerRecord.transform.localScale = Vector3.one;
+                playerRecord.transform.localPosition = Vector3.zero;
 
                 if (scoreList[i].userId == SavedData.userID)
                 {
-                    temp.GetComponent<PlayerRecord>().Assign(scoreList[i].rank, scoreList[i].displayName, FormatTime((float)scoreList[i].averageTime)
+                    playerRecord.GetComponent<PlayerRecord>().Assign(scoreList[i].rank, scoreList[i].displayName, FormatTime((float)scoreList[i].averageTime)
                         , scoreList[i].levelsPassedNumber, true);
                 }
                 else
                 {
-                    temp.GetComponent<PlayerRecord>().Assign(scoreList[i].rank, scoreList[i].displayName, FormatTime((float)scoreList[i].averageTime)
+                    playerRecord.GetComponent<PlayerRecord>().Assign(scoreList[i].rank, scoreList[i].displayName, FormatTime((float)scoreList[i].averageTime)
                         , scoreList[i].levelsPassedNumber, false);
                 }
 
@@ -472,24 +472,24 @@ public class GUIStartScreen : NB_Singleton<GUIStartScreen>
 
             for (int i = 0; i < scoreList.Count; ++i)
             {
-                GameObject temp = Instantiate(playerRecordPrefab);
+                GameObject playerRecord = Instantiate(playerRecordPrefab);
 
-                temp.transform.parent = aroundRecordGrid;
-                temp.transform.localScale = Vector3.one;
-                temp.transform.localPosition = Vector3.zero;
+                playerRecord.transform.parent = aroundRecordGrid;
+                playerRecord.transform.localScale = Vector3.one;
+                playerRecord.transform.localPosition = Vector3.zero;
 
                 if (scoreList[i].userId == SavedData.userID)
                 {
-                    temp.GetComponent<PlayerRecord>().Assign(scoreList[i].rank, scoreList[i].displayName, FormatTime((float)scoreList[i].averageTime)
+                    playerRecord.GetComponent<PlayerRecord>().Assign(scoreList[i].rank, scoreList[i].displayName, FormatTime((float)scoreList[i].averageTime)
                         , scoreList[i].levelsPassedNumber, true);
 
                     GameSparksService.Instance.currentUserRecord = scoreList[i];
-                    _recordOfPlayer = temp;
+                    _recordOfPlayer = playerRecord;
                     _rankOfPlayer = scoreList[i].rank;
                 }
                 else
                 {
-                    temp.GetComponent<PlayerRecord>().Assign(scoreList[i].rank, scoreList[i].displayName, FormatTime((float)scoreList[i].averageTime)
+                    playerRecord.GetComponent<PlayerRecord>().Assign(scoreList[i].rank, scoreList[i].displayName, FormatTime((float)scoreList[i].averageTime)
                         , scoreList[i].levelsPassedNumber, false);
                 }
 
@@ -582,20 +582,20 @@ public class GUIStartScreen : NB_Singleton<GUIStartScreen>
 
             for (int i = 0; i < scoreList.Count; ++i)
             {
-                GameObject temp = Instantiate(playerRecordPrefab);
+                GameObject playerRecord = Instantiate(playerRecordPrefab);
 
-                temp.transform.parent = globalRecordGird;
-                temp.transform.localScale = Vector3.one;
-                temp.transform.localPosition = Vector3.zero;
+                playerRecord.transform.parent = globalRecordGird;
+                playerRecord.transform.localScale = Vector3.one;
+                playerRecord.transform.localPosition = Vector3.zero;
 
                 if (scoreList[i].userId == SavedData.userID)
                 {
-                    temp.GetComponent<PlayerRecord>().Assign(scoreList[i].rank, scoreList[i].displayName, FormatTime((float)scoreList[i].averageTime)
+                    playerRecord.GetComponent<PlayerRecord>().Assign(scoreList[i].rank, scoreList[i].displayName, FormatTime((float)scoreList[i].averageTime)
                         , scoreList[i].levelsPassedNumber, true);
                 }
                 else
                 {
-                    temp.GetComponent<PlayerRecord>().Assign(scoreList[i].rank, scoreList[i].displayName, FormatTime((float)scoreList[i].averageTime)
+                    playerRecord.GetComponent<PlayerRecord>().Assign(scoreList[i].rank, scoreList[i].displayName, FormatTime((float)scoreList[i].averageTime)
                         , scoreList[i].levelsPassedNumber, false);
                 }
 
@@ -637,24 +637,24 @@ public class GUIStartScreen : NB_Singleton<GUIStartScreen>
 
             for (int i = 0; i < scoreList.Count; ++i)
             {
-                GameObject temp = Instantiate(playerRecordPrefab);
+                GameObject playerRecord = Instantiate(playerRecordPrefab);
 
-                temp.transform.parent = aroundRecordGrid;
-                temp.transform.localScale = Vector3.one;
-                temp.transform.localPosition = Vector3.zero;
+                playerRecord.transform.parent = aroundRecordGrid;
+                playerRecord.transform.localScale = Vector3.one;
+                playerRecord.transform.localPosition = Vector3.zero;
 
                 if (scoreList[i].userId == SavedData.userID)
                 {
-                    temp.GetComponent<PlayerRecord>().Assign(scoreList[i].rank, scoreList[i].displayName, FormatTime((float)scoreList[i].averageTime)
+                    playerRecord.GetComponent<PlayerRecord>().Assign(scoreList[i].rank, scoreList[i].displayName, FormatTime((float)scoreList[i].averageTime)
                         , scoreList[i].levelsPassedNumber, true);
 
                     GameSparksService.Instance.currentUserRecord = scoreList[i];
-                    _recordOfPlayer = temp;
+                    _recordOfPlayer = playerRecord;
                     _rankOfPlayer = scoreList[i].rank;
                 }
                 else
                 {
-                    temp.GetComponent<PlayerRecord>().Assign(scoreList[i].rank, scoreList[i].displayName, FormatTime((float)scoreList[i].averageTime)
+                    playerRecord.GetComponent<PlayerRecord>().Assign(scoreList[i].rank, scoreList[i].displayName, FormatTime((float)scoreList[i].averageTime)
                         , scoreList[i].levelsPassedNumber, false);
                 }
 

@@ -38,18 +38,18 @@ public class MapPanel : MonoBehaviour
 
 			for (int i = 0; i < areas.Count; i++)
 			{
-				var temp = Instantiate(room);
+				var roomObject = Instantiate(room);
 
-				temp.transform.parent = roomBox;
-				temp.transform.localPosition = areas[i].center * multiplier;
-				temp.transform.localScale = Vector3.one;
-				temp.SetActive(true);
-				temp.GetComponent<MapRoomUI>().Lock();
+				roomObject.transform.parent = roomBox;
+				roomObject.transform.localPosition = areas[i].center * multiplier;
+				roomObject.transform.localScale = Vector3.one;
+				roomObject.SetActive(true);
+				roomObject.GetComponent<MapRoomUI>().Lock();
 
-				var sprite = temp.GetComponent<UISprite>();
+				var sprite = roomObject.GetComponent<UISprite>();
 				sprite.width = (int)(areas[i].extents.x * 2 * multiplier) - 4;
 				sprite.height = (int)(areas[i].extents.y * 2 * multiplier) - 4;
-				_rooms.Add(temp.GetComponent<MapRoomUI>());
+				_rooms.Add(roomObject.GetComponent<MapRoomUI>());
 			}
 
 			_initialized = true;
