@@ -368,9 +368,9 @@ public class GUIStartScreen : NB_Singleton<GUIStartScreen>
     {
         float f_min = time / 60f;
         float f_sec = time % 60f;
-        float f_milisec = (time * 100f) % 100f;
+        float f_hundredths = (time * 100f) % 100f;
 
-        return string.Format("{0:00}:{1:00}:{2:00}", Math.Floor(f_min), Math.Floor(f_sec), Math.Floor(f_milisec));
+        return string.Format("{0:00}:{1:00}:{2:00}", Math.Floor(f_min), Math.Floor(f_sec), Math.Floor(f_hundredths));
     }
     #endregion
 
