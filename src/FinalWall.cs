@@ -66,9 +66,7 @@ public class FinalWall : MonoBehaviour
 
 	void EVENT_OnLevelStateChanged (object sender, LevelStateChangedEventArgs e)
 	{
-		var state = e.levelState;
-
-		switch (state)
+		switch (e.levelState)
 		{
 		case LevelState.ND_HALF_REPLAYING:
 			if (breaked)

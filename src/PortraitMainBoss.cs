@@ -164,7 +164,7 @@ public class PortraitMainBoss : EnemyMain
                             yield return new WaitForSeconds(info.length - info.length / 10);
 
                             summonEffect.SetActive(false);
-                            mob = Instantiate(levels[_currentLevelIndex].mob, lastPoint, Quaternion.identity) as GameObject;
+                            mob = Instantiate(levels[_currentLevelIndex].mob, lastPoint, Quaternion.identity);
                             mob.GetComponent<EnemyMain>().InitializeMob();
                             mob.GetComponent<EnemyMain>().explosionTime = 0.5f;
                             if (mob.GetComponent<EnemyDeadEffect>() != null)

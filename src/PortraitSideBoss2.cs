@@ -117,7 +117,7 @@ public class PortraitSideBoss2 : EnemyMain
                         if (_listProjectile.Count < numberOfProjectile)
                         {
                             GameObject prefab = projectiles[UnityEngine.Random.Range(0, projectiles.Length)];
-                            projectile = Instantiate(prefab, transform.position, Quaternion.identity) as GameObject;
+                            projectile = Instantiate(prefab, transform.position, Quaternion.identity);
                             _listProjectile.Add(projectile);
                         }
                         yield return new WaitForSeconds(delayEachShot);

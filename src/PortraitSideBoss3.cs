@@ -137,7 +137,7 @@ public class PortraitSideBoss3 : EnemyMain
 						}
 						yield return new WaitForSeconds(summoningDelay);
 					}
-					else if ((float)_listMobs.Count < numberOfMobs)
+					else if (_listMobs.Count < numberOfMobs)
 					{
 						charPos = CharacterManager.Instance.transform.position;
 						Vector3 startPoint = base.transform.position;
@@ -157,7 +157,7 @@ public class PortraitSideBoss3 : EnemyMain
 							yield return new WaitForSeconds(info.length - info.length / 10f);
 							summonEffect.SetActive(value: false);
 							new System.Random().Shuffle(mobs);
-							mob = UnityEngine.Object.Instantiate(mobs[0], lastPoint, Quaternion.identity) as GameObject;
+							mob = UnityEngine.Object.Instantiate(mobs[0], lastPoint, Quaternion.identity);
 							mob.GetComponent<EnemyMain>().InitializeMob();
 							_listMobs.Add(mob);
 						}

@@ -217,7 +217,7 @@ public class SpawnerEnemy : AirEnemyMain
 												continue;
 											}
 
-											mob = Instantiate(this.mob, lastPoint, Quaternion.identity) as GameObject;
+											mob = Instantiate(this.mob, lastPoint, Quaternion.identity);
 											mob.GetComponent<EnemyMain>().InitializeMob();
 											_listMob.Add(mob);
 										}
