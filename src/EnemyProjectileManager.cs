@@ -36,14 +36,14 @@ public class EnemyProjectileManager : NB_Singleton<EnemyProjectileManager>
         {
             if (epCollection.eps[i].id == id)
             {
-                EProjectileEntity de = new EProjectileEntity(epCollection.eps[i]);
+                EProjectileEntity entity = new EProjectileEntity(epCollection.eps[i]);
                 GameObject bullet = Instantiate(epCollection.eps[i].projectile);
                 bullet.transform.parent = transform;
-                bullet.name = de.id + " #" + _count;
+                bullet.name = entity.id + " #" + _count;
                 _count++;
-                de.projectile = bullet;
+                entity.projectile = bullet;
 
-                Fish<EProjectileEntity> fish = new Fish<EProjectileEntity>(de, false);
+                Fish<EProjectileEntity> fish = new Fish<EProjectileEntity>(entity, false);
 
                 _epPool.Add(fish);
                 return fish;

@@ -24,12 +24,12 @@ public class FinalLevelManager : NB_Singleton<FinalLevelManager>
 
     public static event System.Action<bool> OnBattleIsReady = delegate { };
 
-    private Coroutine _tempLightOrbCoroutine;
-    private Coroutine _tempOpenGate1Coroutine;
-    private Coroutine _tempOpenGate2Coroutine;
-    private Coroutine _tempCloseGate1Coroutine;
-    private Coroutine _tempCloseGate2Coroutine;
-    private Coroutine _tempEnterGateCoroutine;
+    private Coroutine _lightOrbCoroutine;
+    private Coroutine _openGate1Coroutine;
+    private Coroutine _openGate2Coroutine;
+    private Coroutine _closeGate1Coroutine;
+    private Coroutine _closeGate2Coroutine;
+    private Coroutine _enterGateCoroutine;
 
     private void Start()
     {
@@ -116,8 +116,8 @@ public class FinalLevelManager : NB_Singleton<FinalLevelManager>
         _activeSymbolCount++;
         if (_activeSymbolCount == 3)
         {
-            _tempOpenGate1Coroutine = StartCoroutine(OpenGate(gate1));
-            _tempOpenGate2Coroutine = StartCoroutine(OpenGate(gate2));
+            _openGate1Coroutine = StartCoroutine(OpenGate(gate1));
+            _openGate2Coroutine = StartCoroutine(OpenGate(gate2));
         }
     }
     #endregion
@@ -165,23 +165,23 @@ public class FinalLevelManager : NB_Singleton<FinalLevelManager>
     {
         gate1.GetComponent<FinalLevelGate>().cannotGoBack = false;
         gate2.GetComponent<FinalLevelGate>().cannotGoBack = false;
-        _tempOpenGate1Coroutine = StartCoroutine(OpenGate(gate1));
-        _tempOpenGate2Coroutine = StartCoroutine(OpenGate(gate2));
+        _openGate1Coroutine = StartCoroutine(OpenGate(gate1));
+        _openGate2Coroutine = StartCoroutine(OpenGate(gate2));
     }
 
     private void OnSideBoss3Died(Transform from)
     {
-        _tempLightOrbCoroutine = StartCoroutine(MoveLightOrb(from.position, activeSymbol3.transform));
+        _lightOrbCoroutine = StartCoroutine(MoveLightOrb(from.position, activeSymbol3.transform));
     }
 
     private void OnSideBoss2Died(Transform from)
     {
-        _tempLightOrbCoroutine = StartCoroutine(MoveLightOrb(from.position, activeSymbol2.transform));
+        _lightOrbCoroutine = StartCoroutine(MoveLightOrb(from.position, activeSymbol2.transform));
     }
 
     private void OnSideBoss1Died(Transform from)
     {
-        _tempLightOrbCoroutine = StartCoroutine(MoveLightOrb(from.position, activeSymbol1.transform));
+        _lightOrbCoroutine = StartCoroutine(MoveLightOrb(from.position, activeSymbol1.transform));
     }
 
     #endregion
@@ -191,30 +191,30 @@ public class FinalLevelManager : NB_Singleton<FinalLevelManager>
     {
         if (e.levelState == LevelState.ST_HALF_REPLAYING || e.levelState == LevelState.ND_HALF_REPLAYING)
         {
-            if (_tempCloseGate1Coroutine != null)
+            if (_closeGate1Coroutine != null)
             {
-                StopCoroutine(_tempCloseGate1Coroutine);
-                _tempCloseGate1Coroutine = null;
+                StopCoroutine(_closeGate1Coroutine);
+                _closeGate1Coroutine = null;
             }
-            if(_tempCloseGate2Coroutine != null)
+            if(_closeGate2Coroutine != null)
             {
-                StopCoroutine(_tempCloseGate2Coroutine);
-                _tempCloseGate2Coroutine = null;
+                StopCoroutine(_closeGate2Coroutine);
+                _closeGate2Coroutine = null;
             }
-            if (_tempOpenGate1Coroutine != null)
+            if (_openGate1Coroutine != null)
             {
-                StopCoroutine(_tempOpenGate1Coroutine);
-                _tempOpenGate1Coroutine = null;
+                StopCoroutine(_openGate1Coroutine);
+                _openGate1Coroutine = null;
             }
-            if (_tempOpenGate2Coroutine != null)
+            if (_openGate2Coroutine != null)
             {
-                StopCoroutine(_tempOpenGate2Coroutine);
-                _tempOpenGate2Coroutine = null;
+                StopCoroutine(_openGate2Coroutine);
+                _openGate2Coroutine = null;
             }
-            if (_tempEnterGateCoroutine != null)
+            if (_enterGateCoroutine != null)
             {
-                StopCoroutine(_tempEnterGateCoroutine);
-                _tempEnterGateCoroutine = null;
+                StopCoroutine(_enterGateCoroutine);
+                _enterGateCoroutine = null;
             }
 
             gate1.GetComponent<Collider2D>().enabled = false;
@@ -228,10 +228,10 @@ public class FinalLevelManager : NB_Singleton<FinalLevelManager>
 
             _activeSymbolCount = 0;
 
-            if (_tempLightOrbCoroutine != null)
+            if (_lightOrbCoroutine != null)
             {
-                StopCoroutine(_tempLightOrbCoroutine);
-                _tempLightOrbCoroutine = null;
+                StopCoroutine(_lightOrbCoroutine);
+                _lightOrbCoroutine = null;
 
                 LeanTween.cancel(lightOrb);
                 lightOrb.SetActive(false);
@@ -251,8 +251,8 @@ public class FinalLevelManager : NB_Singleton<FinalLevelManager>
         {
             if(_activeSymbolCount == 3)
             {
-                _tempOpenGate1Coroutine = StartCoroutine(OpenGate(gate1));
-                _tempOpenGate2Coroutine = StartCoroutine(OpenGate(gate2));
+                _openGate1Coroutine = StartCoroutine(OpenGate(gate1));
+                _openGate2Coroutine = StartCoroutine(OpenGate(gate2));
             }
         }
     }
@@ -276,8 +276,8 @@ public class FinalLevelManager : NB_Singleton<FinalLevelManager>
 
         if (cannotGoBack)
         {
-            _tempCloseGate1Coroutine = StartCoroutine(CloseGate(exitGate));
-            _tempCloseGate2Coroutine = StartCoroutine(CloseGate(enterGate));
+            _closeGate1Coroutine = StartCoroutine(CloseGate(exitGate));
+            _closeGate2Coroutine = StartCoroutine(CloseGate(enterGate));
         }
 
         yield return new WaitForSeconds(0.1f);
@@ -289,12 +289,12 @@ public class FinalLevelManager : NB_Singleton<FinalLevelManager>
     #region Get Animation Clip Length
     private float GetGateAnimationLength(Animator animator, string clipName)
     {
-        RuntimeAnimatorController rac = animator.runtimeAnimatorController;
-        for (int i = 0; i < rac.animationClips.Length; i++)
+        RuntimeAnimatorController controller = animator.runtimeAnimatorController;
+        for (int i = 0; i < controller.animationClips.Length; i++)
         {
-            if (rac.animationClips[i].name == clipName)
+            if (controller.animationClips[i].name == clipName)
             {
-                return rac.animationClips[i].length;
+                return controller.animationClips[i].length;
             }
         }
 
@@ -306,7 +306,7 @@ public class FinalLevelManager : NB_Singleton<FinalLevelManager>
     #region Enter Gate
     internal void ThroughGate(GameObject enterGate, GameObject exitGate, bool cannotGoBack = true)
     {
-        _tempEnterGateCoroutine = StartCoroutine(GoIntoGate(enterGate, exitGate, cannotGoBack));
+        _enterGateCoroutine = StartCoroutine(GoIntoGate(enterGate, exitGate, cannotGoBack));
     }
     #endregion
 }

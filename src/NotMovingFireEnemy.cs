@@ -91,13 +91,13 @@ public class NotMovingFireEnemy : EnemyMain
 	}
 
 	void Fire() {
-		var temp = NB_Singleton <EnemyProjectileManager>.Instance.GetAvailableEP (_projectileId);
+		var available = NB_Singleton <EnemyProjectileManager>.Instance.GetAvailableEP (_projectileId);
 
-		if (temp != null) {
-			temp.dataObj.projectile.transform.position = _firingPoint.position;
-			temp.dataObj.projectile.SetActive (true);
+		if (available != null) {
+			available.dataObj.projectile.transform.position = _firingPoint.position;
+			available.dataObj.projectile.SetActive (true);
 
-			temp.isUsing = true;
+			available.isUsing = true;
 			_AnimState = EnemyAnimState.FIRE;
 		}
 

@@ -5,8 +5,8 @@ public class PaintingEnemy : EnemyMain
 {
 	[SerializeField, Separator("{PaintingEnemy properties}")] private Sprite[] normalPaintings;
 	[SerializeField]private Sprite realPainting;
-    Coroutine Update;
-    Coroutine Attack;
+    Coroutine _updateCoroutine;
+    Coroutine _attackCoroutine;
 
     TargetFinder _targetFinder;
 	bool _fistActive = true;
@@ -36,8 +36,8 @@ public class PaintingEnemy : EnemyMain
 						NB_Singleton<SFXManager>.Instance.PlayGhostPaintingActive();
 						this.enemyBody.GetComponent<SpriteRenderer> ().sprite = realPainting;
 
-						Attack = StartCoroutine (AttackTarget ());
-						StopCoroutine (Update);
+						_attackCoroutine = StartCoroutine (AttackTarget ());
+						StopCoroutine (_updateCoroutine);
 					}
 				}
 
@@ -60,19 +60,19 @@ public class PaintingEnemy : EnemyMain
 				CharacterManager.Instance.transform.position
 			};
 
-			LTBezierPath cr = new LTBezierPath(path);
+			LTBezierPath bezierPath = new LTBezierPath(path);
 			var done = false;
 
-			LeanTween.move (this.gameObject, cr, 1.4f)
+			LeanTween.move (this.gameObject, bezierPath, 1.4f)
 				.setOnUpdate ((Vector3 val) => {
 					if(foundPlayer == false) {
-						StopCoroutine (Attack);
+						StopCoroutine (_attackCoroutine);
 
 						if(_State != EnemyState.DEAD) {
 							_State = EnemyState.INACTIVE;
 						}
 						LeanTween.cancel (this.gameObject);
-						this.Update = StartCoroutine (MyUpdate ());
+						this._updateCoroutine = StartCoroutine (MyUpdate ());
 					}
 				})
 				.setOnComplete (() => {
@@ -85,7 +85,7 @@ public class PaintingEnemy : EnemyMain
 	}
 
 	void OnEnable() {
-		this.Update = StartCoroutine (MyUpdate ());
+		this._updateCoroutine = StartCoroutine (MyUpdate ());
 	}
 
 	protected override void OnDisable() {
@@ -112,9 +112,9 @@ public class PaintingEnemy : EnemyMain
 		this.collider2d.enabled = false;
 
 		if (this.gameObject.activeSelf) {
-			StopCoroutine (Update);
-			if (Attack != null) StopCoroutine (Attack);
-			this.Update = StartCoroutine (MyUpdate ());
+			StopCoroutine (_updateCoroutine);
+			if (_attackCoroutine != null) StopCoroutine (_attackCoroutine);
+			this._updateCoroutine = StartCoroutine (MyUpdate ());
 		}
 	}
 }

@@ -37,7 +37,7 @@ public class PortraitMainBoss : EnemyMain
     private Coroutine _summonCoroutine;
     private Coroutine _transformCoroutine;
     private Coroutine _moveRandomlyCoroutine;
-    private float _tempHP;
+    private float _hpUpToCurrentLevel;
     private float[] _arrayHP;
 
     #endregion Privates
@@ -64,7 +64,7 @@ public class PortraitMainBoss : EnemyMain
         }
         _health.SetHealthPoint(_arrayHP);
         _health.OnHPChanged += Self_OnHPChanged;
-        _tempHP = levels[_currentLevelIndex].healthPoint;
+        _hpUpToCurrentLevel = levels[_currentLevelIndex].healthPoint;
         _summonCoroutine = StartCoroutine(SearchingAndSummonMobs());
     }
 
@@ -274,7 +274,7 @@ public class PortraitMainBoss : EnemyMain
             StopCoroutine(_summonCoroutine);
             summonEffect.SetActive(false);
             if (_moveRandomlyCoroutine != null) StopCoroutine(_moveRandomlyCoroutine);
-            if (current > total - _tempHP)
+            if (current > total - _hpUpToCurrentLevel)
             {
                 _moveRandomlyCoroutine = StartCoroutine(MoveToNewPostion());
             }
@@ -285,7 +285,7 @@ public class PortraitMainBoss : EnemyMain
                 if (_currentLevelIndex < levels.Length - 1)
                 {
                     _currentLevelIndex++;
-                    _tempHP += levels[_currentLevelIndex].healthPoint;
+                    _hpUpToCurrentLevel += levels[_currentLevelIndex].healthPoint;
                     if (_transformCoroutine != null) StopCoroutine(_transformCoroutine);
                     _transformCoroutine = StartCoroutine(LevelUpCoroutine());
                 }
@@ -309,7 +309,7 @@ public class PortraitMainBoss : EnemyMain
         base.Self_OnResetted();
         _currentLevelIndex = 0;
         _health.SetHealthPoint(_arrayHP);
-        _tempHP = levels[_currentLevelIndex].healthPoint;
+        _hpUpToCurrentLevel = levels[_currentLevelIndex].healthPoint;
     }
 
     protected override void Self_OnStateChanged(EnemyState state)
