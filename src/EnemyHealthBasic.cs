@@ -29,7 +29,7 @@ public class EnemyHealthBasic : EnemyHealth
 
 	public void OnCollisionEnter2D(Collision2D collision)
 	{
-		if (!isHit && !isInvincible && enemyMain.GetState() == EnemyState.ACTIVE && collision.gameObject.CompareTag("Player Projectile"))
+		if (!isHit && !isInvincible && enemyMain.GetState() == EnemyState.ACTIVE && collision.gameObject.CompareTag(Tag.PLAYER_PROJECTILE))
 		{
 			collision.gameObject.GetComponent<CharacterProjectile>().DisableProjecttile();
 			float damage = collision.gameObject.GetComponent<CharacterProjectile>().GetDamage();

@@ -36,7 +36,7 @@ public class EnemyProjecttile : MonoBehaviour
     protected virtual void OnTriggerEnter2D(Collider2D other) {
 
 
-		if (other.CompareTag ("Player")) {
+		if (other.CompareTag (Tag.PLAYER)) {
 			CharacterIsHitEventArgs args = new CharacterIsHitEventArgs {
 				obj = this.gameObject,
 				force = rigidBody2d.velocity

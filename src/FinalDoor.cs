@@ -69,14 +69,14 @@ public class FinalDoor : MonoBehaviour {
     }
 
     void OnTriggerEnter2D(Collider2D other) {
-        if (other.CompareTag("Player")) {
+        if (other.CompareTag(Tag.PLAYER)) {
             _canPassed = true;
             text.SetActive(true);
         }
     }
 
     public void OnTriggerExit2D (Collider2D other) {
-        if (other.CompareTag("Player")) {
+        if (other.CompareTag(Tag.PLAYER)) {
             _canPassed = false;
             text.SetActive(false);
         }

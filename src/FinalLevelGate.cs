@@ -36,7 +36,7 @@ public class FinalLevelGate : MonoBehaviour
 
     private void OnTriggerEnter2D(Collider2D collision)
     {
-        if (collision.CompareTag("Player"))
+        if (collision.CompareTag(Tag.PLAYER))
         {
             text.SetActive(true);
             _canPassed = true;
@@ -45,7 +45,7 @@ public class FinalLevelGate : MonoBehaviour
 
     private void OnTriggerExit2D(Collider2D collision)
     {
-        if (collision.CompareTag("Player"))
+        if (collision.CompareTag(Tag.PLAYER))
         {
             text.SetActive(false);
             _canPassed = false;
