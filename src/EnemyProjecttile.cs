@@ -1,5 +1,4 @@
 using UnityEngine;
-using System;
 
 public class EnemyProjecttile : MonoBehaviour 
 {
@@ -52,10 +51,10 @@ public class EnemyProjecttile : MonoBehaviour
 
 		NB_Singleton<SFXManager>.Instance.PlayEnemyProjectileStartSFX(this.endClip);
 
-		NB_Singleton<EffectManager>.Instance.Play(this.explosionEffectId, this.transform, 0.25f, 5, new Action(() => {
+		NB_Singleton<EffectManager>.Instance.Play(this.explosionEffectId, this.transform, 0.25f, 5, () => {
 			this.gameObject.SetActive(false);
 			renderObject.SetActive(true);
-		}));
+		});
     }
 
 	protected virtual void OnEnable() {
